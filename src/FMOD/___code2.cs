@@ -70,7 +70,7 @@ namespace FMOD
 			{
 				// The file name is turned into a handle by hssNET first, so the engine is always
 				// given a handle, never the path.
-				IntPtr pHandle = hssNET.System.GetFileHandle(szFileName);
+				IntPtr pHandle = FMOD.System.GetFileHandle(szFileName);
 				return FSOUND_Sample_Load(iIndex, pHandle, uiFlags, 0, 0);
 			}
 
@@ -236,7 +236,7 @@ namespace FMOD
 			// return IntPtr --------> stream pointer
 			public static IntPtr Open(String szFileName, UInt32 uiFlags)
 			{
-				IntPtr pHandle = hssNET.System.GetFileHandle(szFileName);
+				IntPtr pHandle = FMOD.System.GetFileHandle(szFileName);
 				return FSOUND_Stream_Open(pHandle, uiFlags, 0, 0);
 			}
 
@@ -341,7 +341,7 @@ namespace FMOD
 		public static IntPtr Load(String szFileName)
 		{
 			// Same handle step as Sample.Load: the engine receives a hssNET file handle.
-			IntPtr pHandle = hssNET.System.GetFileHandle(szFileName);
+			IntPtr pHandle = FMOD.System.GetFileHandle(szFileName);
 			return FMUSIC_LoadSong(pHandle);
 		}
 

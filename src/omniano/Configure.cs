@@ -60,7 +60,7 @@ namespace omniano
 		/// <summary>
 		/// config.xml is expected next to the executing assembly.
 		/// </summary>
-		private string XmlPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\config.xml";
+		private string XmlPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\config.xml";
 
 		private ConfigControl btnDone;
 		private ConfigControl btnCancel;

@@ -476,7 +476,7 @@ using omniano;
             // Otherwise they live under cfg_source\grand_piano. Either way the name gets ".hsv"
             // appended, so "x" becomes ...\grand_piano\x.hsv.
             if (uCfg.cfg_source == "DEFAULT")
-                this.strSoundfile = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUNDBANK\\grand_piano\\" + strSoundfile + ".hsv";
+                this.strSoundfile = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\SOUNDBANK\\grand_piano\\" + strSoundfile + ".hsv";
             else
                 this.strSoundfile = uCfg.cfg_source + "\\grand_piano\\" + strSoundfile + ".hsv";
 
@@ -500,7 +500,7 @@ using omniano;
             this.soundChannel = channelthis;
             this.speaker = speaker;
             if (uCfg.cfg_source == "DEFAULT")
-                this.strSoundfile = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUNDBANK\\grand_piano\\" + strSoundfile + ".hsv";
+                this.strSoundfile = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\SOUNDBANK\\grand_piano\\" + strSoundfile + ".hsv";
             else
                 this.strSoundfile = uCfg.cfg_source + "\\grand_piano\\" + strSoundfile + ".hsv";
 
@@ -821,7 +821,7 @@ using omniano;
             {
                 // Unlike the constructors, this always points at SOUND\piano_1 beside the
                 // executable with a ".wav" extension, whatever cfg_source holds.
-                filepath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUND\\piano_1\\" + value + ".wav";
+                filepath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\SOUND\\piano_1\\" + value + ".wav";
                 this.strSoundfile = filepath;
             }
         }

@@ -33,7 +33,7 @@ namespace Omniano
             this.imagePressed = imagePressed;
             // strSoundfile is a bare name without extension. For example, "c4" becomes <exe
             // dir>\SOUND\piano_1\c4.wav.
-            this.strSoundfile = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUND\\piano_1\\" + strSoundfile + ".wav";
+            this.strSoundfile = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUND\\piano_1\\" + strSoundfile + ".wav";
             this.soundChannel = soundChannel;
             this.Size = new Size(image.Width, image.Height);
         }
@@ -42,7 +42,7 @@ namespace Omniano
             speaker = pSpeaker;
             this.image = image;
             this.imagePressed = imagePressed;
-            this.strSoundfile = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUND\\piano_1\\" + strSoundfile + ".wav"; 
+            this.strSoundfile = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUND\\piano_1\\" + strSoundfile + ".wav"; 
             this.soundChannel = soundChannel;
             this.Size = new Size(image.Width, image.Height);
         }

@@ -151,7 +151,7 @@ namespace omniano
             // The Graphics is needed only to read DpiY.
             g.Dispose();
 
-            return Font.FromLogFont(logFont);
+            return new Font(logFont.FaceName, Math.Abs(logFont.Height), logFont.Weight == LogFontWeight.Bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel);
         }
 
         private string[] version;

@@ -78,7 +78,7 @@ namespace omniano
             this.soundChannel = channelthis;
             // For a name such as "C4" this gives the assembly's folder followed by
             // \SOUND\piano_1\C4.wav.
-            this.strSoundfile = (System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUND\\piano_1\\" + strSoundfile + ".wav");
+            this.strSoundfile = (System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUND\\piano_1\\" + strSoundfile + ".wav");
         }
         public InsControl(Form owner, Point Location, string strSoundfile, int channelthis, Speaker speaker, UserConfig uCfg, ENV_SET evSet)
         {
@@ -89,7 +89,7 @@ namespace omniano
 
             this.soundChannel = channelthis;
 
-            this.strSoundfile = (System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUND\\piano_1\\" + strSoundfile + ".wav");
+            this.strSoundfile = (System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUND\\piano_1\\" + strSoundfile + ".wav");
 
             this.uCfg = uCfg;
             this.evSet = evSet;
@@ -106,7 +106,7 @@ namespace omniano
 
             this.soundChannel = channelthis;
 
-            this.strSoundfile = (System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUND\\piano_1\\" + strSoundfile + ".wav");
+            this.strSoundfile = (System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUND\\piano_1\\" + strSoundfile + ".wav");
 
             this.uCfg = uCfg;
             this.evSet = evSet;
@@ -291,6 +291,12 @@ namespace omniano
         internal bool pushedOneTime = false;
 
         private UserConfig uCfg;
+        private Sound sound;
+        public Sound Sound
+        {
+            get { return sound; }
+            set { sound = value; }
+        }
         public double Env_resRateY
         {
             get { return env_resRateY; }

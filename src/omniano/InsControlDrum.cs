@@ -88,7 +88,7 @@ namespace omniano
             this.location = Location;
             this.soundChannel = channelthis;
             // Example: drum mode "a" and file "kick" give "<exe dir>\SOUND\drum\a\a_kick.hsv".
-            this.strSoundfile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUND\\drum\\" + uCfg.cfg_drum_mode + "\\" + uCfg.cfg_drum_mode + "_" + strSoundfile + ".hsv";
+            this.strSoundfile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUND\\drum\\" + uCfg.cfg_drum_mode + "\\" + uCfg.cfg_drum_mode + "_" + strSoundfile + ".hsv";
             this.speaker = speaker;
             this.uCfg = uCfg;
             this.evSet = evSet;
@@ -270,7 +270,7 @@ namespace omniano
             {
                 // The new path points at the piano folder as a wav, not at the drum path built in
                 // the constructor. Example: "c4" gives "<exe dir>\SOUND\piano_1\c4.wav".
-                filepath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUND\\piano_1\\" + value + ".wav";
+                filepath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUND\\piano_1\\" + value + ".wav";
                 strSoundfile = filepath;
             }
         }        

@@ -116,7 +116,7 @@ namespace omniano
             this.speaker = speaker;
             // Only the file path is built here, from the assembly's directory plus
             // SOUND\piano_1\name.wav. Playback uses the Sound property.
-            this.strSoundfile = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)
+            this.strSoundfile = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
                                              +"\\SOUND\\piano_1\\"
                                              + strSoundfile+".wav";
 
@@ -131,7 +131,7 @@ namespace omniano
             this.location = Location;
             this.soundChannel = channelthis;
             this.speaker = speaker;
-            this.strSoundfile = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)
+            this.strSoundfile = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
                                              + "\\SOUND\\piano_1\\"
                                              + strSoundfile + ".wav";
             this.uCfg = uCfg;
@@ -151,7 +151,7 @@ namespace omniano
             this.location = Location;
             this.soundChannel = channelthis;
             this.speaker = speaker;
-            this.strSoundfile = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)
+            this.strSoundfile = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
                                              + "\\SOUND\\piano_1\\"
                                              + strSoundfile + ".wav";
             this.uCfg = uCfg;
@@ -487,7 +487,7 @@ namespace omniano
             get { return strSoundfile; }
             set
             {
-                filepath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)
+                filepath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
                                              + "\\SOUND\\piano_1\\"
                                              + value+".wav";
                 strSoundfile = filepath;

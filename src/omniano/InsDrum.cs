@@ -395,12 +395,12 @@ namespace omniano
                         // The file order must therefore follow the pad constants.
                         if (evSet.Cur_drum_mode == "" || evSet.Cur_drum_mode == null)
                         {
-                            soundFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + 
+                            soundFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + 
                                 "\\SOUNDBANK\\drum\\" + uCfg.cfg_drum_mode + "\\" + uCfg.cfg_drum_mode + "_" + i + ".hsv";  
                         }
                         else
                         {
-                            soundFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) +
+                            soundFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) +
                                 "\\SOUNDBANK\\drum\\" + evSet.Cur_drum_mode + "\\" + evSet.Cur_drum_mode + "_" + i + ".hsv";  
                         }
                         try
@@ -488,7 +488,7 @@ namespace omniano
 			// built.
 			gx.Dispose();
 
-            return Font.FromLogFont(logFont);
+            return new Font(logFont.FaceName, Math.Abs(logFont.Height), logFont.Weight == LogFontWeight.Bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel);
             
         }
 

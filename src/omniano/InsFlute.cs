@@ -264,7 +264,7 @@ namespace omniano
             // ROW1 draws two columns, so each key's horizontal scale is halved; otherwise a single
             // column uses the full scale.
             double DUMM_CORE = 0;
-            if (pianoRowMode == RowMode.ROW1)
+            if (pianoRowMode == Constomniano.PIANO_2ROW)
             {
                 DUMM_CORE = 0.5;
             }
@@ -305,7 +305,7 @@ namespace omniano
                 wBtnKey[i].Sound = sound[wIdx];
                 wBtnKey[i].Paint(gxBuffer);
             }
-            if (pianoRowMode == RowMode.ROW1)
+            if (pianoRowMode == Constomniano.PIANO_2ROW)
             {
                 for (int i = 0; i < wBtnKey.Length; i++)
                 {
@@ -343,7 +343,7 @@ namespace omniano
                 // Reversed like the white keys so the highest black note is at the top.
                 wIdx = pianoStartButtNote2[curPos][bBtnKey.Length - i - 1];
 
-                if (pianoRowMode == RowMode.ROW1)
+                if (pianoRowMode == Constomniano.PIANO_2ROW)
                 {
                     bBtnKey[i] = new InsControlFlute(
                         owner,
@@ -374,7 +374,7 @@ namespace omniano
                 bBtnKey[i].Sound = sound[wIdx];
                 bBtnKey[i].Paint(gxBuffer);
             }
-            if (pianoRowMode == RowMode.ROW1)
+            if (pianoRowMode == Constomniano.PIANO_2ROW)
             {
                 for (int i = 0; i < bBtnKey.Length; i++)
                 {
@@ -422,7 +422,7 @@ namespace omniano
 
             grfx.Dispose();
 
-            return Font.FromLogFont(logFont);
+            return new Font(logFont.FaceName, Math.Abs(logFont.Height), logFont.Weight == LogFontWeight.Bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel);
         }
         /// <summary>
         /// Paints the top board and resets the chord label and LEDs. LED_IDX2C stays 99, so only
@@ -591,14 +591,14 @@ namespace omniano
         {
             // ROW1 is the two-column layout; only the mode changes here, and draw_keybutton reads
             // it the next time it runs.
-            pianoRowMode = RowMode.ROW1;
+            pianoRowMode = Constomniano.PIANO_2ROW;
             owner.Invalidate();
         }
         /*  1단 모드 시작
          */
         private void row_one_mode()
         {
-            pianoRowMode = RowMode.ROW0;
+            pianoRowMode = Constomniano.PIANO_1ROW;
             owner.Invalidate();
         }
         /*   도움 버튼 클릭 핸들러

@@ -447,7 +447,7 @@ namespace omniano
             // built.
             g.Dispose();
 
-            return Font.FromLogFont(lf);
+            return new Font(lf.FaceName, Math.Abs(lf.Height), lf.Weight == LogFontWeight.Bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel);
         }
 
         public void draw_background()

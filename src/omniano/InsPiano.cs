@@ -302,7 +302,7 @@ namespace omniano
 						{
 							// Key 40, for example, loads SOUNDBANK\grand_piano\40.hsv from the
 							// executable's folder.
-							file = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SOUNDBANK\\grand_piano\\" + i + ".hsv";
+							file = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\SOUNDBANK\\grand_piano\\" + i + ".hsv";
 						}
 						else
 						{
@@ -747,7 +747,7 @@ namespace omniano
 			lf.PitchAndFamily = LogFontPitchAndFamily.Default;
 			gx.Dispose();
 
-			return Font.FromLogFont(lf);
+			return new Font(lf.FaceName, Math.Abs(lf.Height), lf.Weight == LogFontWeight.Bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel);
 		}
 		#endregion
 		/// <summary>

@@ -42,6 +42,7 @@ namespace omniano
 			// FullScreen으로 설정
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
+			this.Size = Screen.PrimaryScreen.Bounds.Size;
 			
 			// Free Memory
 			sc.checkFreeMemory();
@@ -235,7 +236,7 @@ namespace omniano
 			logFont.Quality = Microsoft.WindowsCE.Forms.LogFontQuality.ClearType;
 			logFont.PitchAndFamily = Microsoft.WindowsCE.Forms.LogFontPitchAndFamily.Default;
 			graphics.Dispose();
-			return Font.FromLogFont(logFont);
+			return new Font(logFont.FaceName, Math.Abs(logFont.Height), logFont.Weight == Microsoft.WindowsCE.Forms.LogFontWeight.Bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel);
 		}
 		// Override  OnPaintBackground를 비움과 더불어 OnPaint에서 배경을
 		// 실제로 그림으로써 Painting이 일어나는 동안 Flcikering이

@@ -170,7 +170,7 @@ namespace omniano
 
             // This graphics object is needed only to read DpiY.
             rgm.Dispose();
-            return System.Drawing.Font.FromLogFont(Objlf);
+            return new System.Drawing.Font(Objlf.FaceName, Math.Abs(Objlf.Height), Objlf.Weight == Microsoft.WindowsCE.Forms.LogFontWeight.Bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel);
 		}
 
 		// mouse/key event area

@@ -72,7 +72,7 @@ namespace omniano
             // With no resolver, loading fetches no external DTDs or entities.
             doc.XmlResolver = null;
             FileStream fs;
-            String strFile = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\config.xml";
+            String strFile = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\config.xml";
 
             fs = new FileStream(strFile, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
             try

@@ -3,7 +3,6 @@ using System.IO;
 using Microsoft.Win32;
 using System.Windows.Forms;
 
-using hss;
 using System.Resources;
  
 namespace Omniano

@@ -1,4 +1,5 @@
 using System;
+using omniano;
 
 using System.Windows.Forms;
 using System.Drawing;
@@ -85,7 +86,7 @@ namespace Omniano
             {
                 IntPtr gxdc = gx.GetHdc();
                 IntPtr gdc = g.GetHdc();
-                BlendFunction func = new BlendFunction();
+                omniano.BlendFunction func = new omniano.BlendFunction();
                 func.BlendOp = PlatformAPIs.AC_SRC_OVER;
                 func.BlendFlags = 0;
                 func.SourceConstantAlpha = transp;

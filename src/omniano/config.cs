@@ -18,7 +18,7 @@ namespace Omniano
         {
             // Reads config.xml from the directory of the executing assembly, not the working
             // directory, so the file must ship beside the program.
-            path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             XmlDocument doc = new XmlDocument();
             // With no resolver, Load does not fetch external DTDs or entities.
             doc.XmlResolver = null;

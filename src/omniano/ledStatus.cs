@@ -71,6 +71,7 @@ namespace omniano
             public bool fMetaCycleOff;
         }
 
+        [StructLayout(LayoutKind.Sequential)]
         public class NLED_SETTINGS_INFO
         {
             public uint LedNum;

@@ -5,13 +5,16 @@
 # window full screen, as the phone's shell does.
 set -e
 cd "$(dirname "$0")"
-trap 'kill $(jobs -p) 2>/dev/null || true' EXIT
+pids=""
+trap 'kill $pids 2>/dev/null || true' EXIT
 if [ -z "$DISPLAY" ]; then
     export DISPLAY=:99
     Xvfb :99 -screen 0 480x800x24 -nolisten tcp >/dev/null 2>&1 &
+    pids="$!"
     sleep 1
 fi
 matchbox-window-manager -use_titlebar no >/dev/null 2>&1 &
+pids="$pids $!"
 if [ "$1" = test ]; then
     dotnet test omniano.slnx
 else

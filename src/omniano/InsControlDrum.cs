@@ -87,8 +87,8 @@ namespace omniano
             Attach(owner);
             this.location = Location;
             this.soundChannel = channelthis;
-            // Example: drum mode "a" and file "kick" give "<exe dir>\SOUND\drum\a\a_kick.hsv".
-            this.strSoundfile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUND\\drum\\" + uCfg.cfg_drum_mode + "\\" + uCfg.cfg_drum_mode + "_" + strSoundfile + ".hsv";
+            // Example: drum mode "a" and file "kick" give "<exe dir>\SOUNDBANK\drum\a\a_kick.hsv".
+            this.strSoundfile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUNDBANK\\drum\\" + uCfg.cfg_drum_mode + "\\" + uCfg.cfg_drum_mode + "_" + strSoundfile + ".hsv";
             this.speaker = speaker;
             this.uCfg = uCfg;
             this.evSet = evSet;

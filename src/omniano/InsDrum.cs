@@ -409,9 +409,12 @@ namespace omniano
                         }
                         catch (Exception ex)
                         {
-                            // A failed load only shows a message. The slot keeps its unloaded
-                            // Sound and the loop goes on with the next file.
+                            // A failed load shows a message once and goes back to the configured
+                            // style, so the tap that closes the message returns to a drum that
+                            // loads.
                             messgeWindow("Please check next Sound bank folder or file!!", soundFilePath.ToString());
+                            evSet.Cur_drum_mode = null;
+                            break;
                         }
                     }
                 }

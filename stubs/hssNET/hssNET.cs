@@ -1,6 +1,7 @@
 // Stand-in for the hssNET sound library of the phone: a speaker with no sound device. It keeps the
 // opened format, reads each sample file into memory as raw PCM of that format, and runs a channel
-// for the sample's length; each playSound writes one line to standard output.
+// for the sample's length; each playSound and each channel's stop write one line to standard
+// output.
 using System;
 using System.IO;
 
@@ -30,8 +31,14 @@ namespace hssNET
 
     public class Channel
     {
+        private readonly int index;
         private DateTime end = DateTime.MinValue;
         private uint vol = 64;
+
+        internal Channel(int index)
+        {
+            this.index = index;
+        }
 
         internal void start(TimeSpan length)
         {
@@ -57,6 +64,7 @@ namespace hssNET
         public void stop()
         {
             end = DateTime.MinValue;
+            Console.WriteLine("hssNET: stop channel " + index);
         }
     }
 
@@ -77,7 +85,7 @@ namespace hssNET
             channels = new Channel[soundChannels];
             for (int i = 0; i < channels.Length; i++)
             {
-                channels[i] = new Channel();
+                channels[i] = new Channel(i);
             }
         }
 
@@ -105,10 +113,7 @@ namespace hssNET
 
         public void close()
         {
-            foreach (Channel c in channels)
-            {
-                c.stop();
-            }
+            channels = new Channel[0];
         }
 
         public void Dispose()

@@ -704,13 +704,16 @@ namespace omniano
 						if(cImgBtn[i].IsPressedOneTime) {
 							cImgBtn[i].IsPressedOneTime = false;
 
-							// Any pressed cImgBtn flips its value: "0" becomes "1", and any other
-							// value becomes "0".
+							// A pressed TOGGLE flips its value: "0" becomes "1", and any other
+							// value becomes "0". An OPTIONS button also takes the presses of the
+							// arrows over its ends; those steps are handled below.
+							if(!cImgBtn[i].Item_type.ToUpper().Equals("TOGGLE")) continue;
 							if(cImgBtn[i].Item_value == "0") {
-								setConfigValue(cImgBtn[i].Item_id, "1");
+								cImgBtn[i].Item_value = "1";
 							} else {
-								setConfigValue(cImgBtn[i].Item_id, "0");
+								cImgBtn[i].Item_value = "0";
 							}
+							setConfigValue(cImgBtn[i].Item_id, cImgBtn[i].Item_value);
 
 							/* 모션센서 추가 --- s */
 							if(cImgBtn[i].Item_id.Equals("motion") && cImgBtn[i].Item_value.Equals("1")) {

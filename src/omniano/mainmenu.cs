@@ -222,9 +222,10 @@ namespace omniano
 										break;
 								case 2:
 										this.resetAllObject();
-										// Reset runs before the owner is disposed, while it still
-										// exists.
-										owner.Dispose();
+										// Reset runs before the owner is closed, while it still
+										// exists. Closing raises its Closed event, which restores the
+										// screen and the motion sensor, and disposes it.
+										owner.Close();
 										Application.Exit();
 										break;
 								case 3:

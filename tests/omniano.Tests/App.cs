@@ -41,6 +41,8 @@ namespace omniano.Tests
             psi.RedirectStandardError = true;
             psi.EnvironmentVariables["DISPLAY"] = this.display;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            // Mono keeps the registry under HOME: each run has its own.
+            psi.EnvironmentVariables["HOME"] = Dir;
             process = Process.Start(psi);
             process.OutputDataReceived += (o, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
             process.ErrorDataReceived += (o, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
@@ -70,6 +72,14 @@ namespace omniano.Tests
             doc.Load(ConfigPath);
             doc.SelectSingleNode("//ITEM[@ID='" + id + "']/VALUE").InnerText = value;
             doc.Save(ConfigPath);
+        }
+
+        /// <summary>Writes the angle that the phone's system keeps, into Mono's registry of this run.</summary>
+        public void SetMotionAngle(int angle)
+        {
+            string key = Path.Combine(Dir, ".mono", "registry", "CurrentUser", "controlpanel", "motionsensor");
+            Directory.CreateDirectory(key);
+            File.WriteAllText(Path.Combine(key, "values.xml"), "<values>\n<value name=\"ACCSAngle\"\ntype=\"int\">" + angle + "</value>\n</values>\n");
         }
 
         public string Output { get { lock (output) return output.ToString(); } }

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Drawing;
 using System.Threading;
 using Xunit;
 
@@ -57,6 +58,24 @@ namespace omniano.Tests
                     app.Tap(240, 400);
                     Assert.True(app.Shows(10, 10, "main.main_bg"));
                 }
+            }
+        }
+
+        [Fact]
+        public void Screens_slide_in_at_the_slidespeed_setting()
+        {
+            using (App app = Start("slidespeed=slow"))
+            {
+                // The info screen slides down from the top: until it has arrived, the top rows show
+                // its lower part, the info image, where the finished screen shows the background.
+                app.XDo("mousemove " + InfoX + " " + InfoY + " click 1");
+                Color info = App.Skin("info");
+                bool sliding = false;
+                Stopwatch watch = Stopwatch.StartNew();
+                while (!sliding && watch.ElapsedMilliseconds < 5000) sliding = App.Pixel(240, 30) == info;
+                Assert.True(sliding, "no slide seen");
+                Assert.True(app.Shows(240, 30, "main.main_bg"));
+                Assert.Equal(App.Skin("info"), App.Pixel(240, 400));
             }
         }
 

@@ -72,11 +72,11 @@ namespace hssNET
     {
         private int bytesPerSecond = 44100 * 2;
         private Channel[] channels = new Channel[0];
-        private int bufferMs = 180;
-
+        /// <summary>
+        /// With no sound device there is no buffer to size.
+        /// </summary>
         public void bufferLength(int milliseconds)
         {
-            bufferMs = milliseconds;
         }
 
         public void open(int frequency, int bits, bool stereo, int musicChannels, int soundChannels)

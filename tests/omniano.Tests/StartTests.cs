@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Drawing;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 // One display for all tests: they run one after another.
@@ -68,12 +69,16 @@ namespace omniano.Tests
             {
                 // The info screen slides down from the top: until it has arrived, the top rows show
                 // its lower part, the info image, where the finished screen shows the background.
-                app.XDo("mousemove " + InfoX + " " + InfoY + " click 1");
+                // The watch starts before the tap, as the slide may be over within a few frames.
                 Color info = App.Skin("info");
-                bool sliding = false;
-                Stopwatch watch = Stopwatch.StartNew();
-                while (!sliding && watch.ElapsedMilliseconds < 5000) sliding = App.Pixel(240, 30) == info;
-                Assert.True(sliding, "no slide seen");
+                Task<bool> sliding = Task.Run(() =>
+                {
+                    Stopwatch watch = Stopwatch.StartNew();
+                    while (watch.ElapsedMilliseconds < 5000) if (App.Pixel(240, 30) == info) return true;
+                    return false;
+                });
+                app.XDo("mousemove " + InfoX + " " + InfoY + " click 1");
+                Assert.True(sliding.Result, "no slide seen");
                 Assert.True(app.Shows(240, 30, "main.main_bg"));
                 Assert.Equal(App.Skin("info"), App.Pixel(240, 400));
             }

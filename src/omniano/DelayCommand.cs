@@ -422,6 +422,7 @@ using omniano;
             set
             {
                 this.sound = value;
+                this.soundloaded = false;
             }
         }
         public Rectangle getClientArea
@@ -733,8 +734,8 @@ using omniano;
         private void keyDownSoundProcess()
         {
             // When cfg_sndmemcpy is "0", the sample is loaded from strSoundfile on the first press
-            // only. soundloaded is set even when sound is null, so the load is never attempted
-            // again.
+            // after the key is handed its Sound. soundloaded is set even when sound is null, so
+            // the load is not attempted again until the next Sound.
             if (uCfg.cfg_sndmemcpy == "0")
             {
                 if (this.soundloaded == false)
@@ -819,9 +820,12 @@ using omniano;
             }
             set
             {
-                // Unlike the constructors, this always points at SOUND\piano_1 beside the
-                // executable with a ".wav" extension, whatever cfg_source holds.
-                filepath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\SOUND\\piano_1\\" + value + ".wav";
+                // The same file as the constructors build, so a key re-laid for another note loads
+                // that note.
+                if (uCfg.cfg_source == "DEFAULT")
+                    filepath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\SOUNDBANK\\grand_piano\\" + value + ".hsv";
+                else
+                    filepath = uCfg.cfg_source + "\\grand_piano\\" + value + ".hsv";
                 this.strSoundfile = filepath;
             }
         }

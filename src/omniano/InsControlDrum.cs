@@ -57,7 +57,7 @@ namespace omniano
         public Sound Sound
         {
             get { return sound; }
-            set { sound = value; }
+            set { sound = value; soundloaded = false; }
         }
         private Channel channel;
         internal bool pushedOneTime;
@@ -218,8 +218,9 @@ namespace omniano
 
         private void keyDownSoundProcess()
         {
-            // With cfg_sndmemcpy "0" the sample loads on the first press. The flag is set even
-            // when sound is null, so the load is tried only once.
+            // With cfg_sndmemcpy "0" the sample loads on the first press after the pad is handed
+            // its Sound. The flag is set even when sound is null, so the load is tried only once
+            // for each Sound.
             if (this.uCfg.cfg_sndmemcpy == "0")
             {
                 if (!soundloaded)
@@ -268,9 +269,10 @@ namespace omniano
             get { return strSoundfile; }
             set
             {
-                // The new path points at the piano folder as a wav, not at the drum path built in
-                // the constructor. Example: "c4" gives "<exe dir>\SOUND\piano_1\c4.wav".
-                filepath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUND\\piano_1\\" + value + ".wav";
+                // The drum path of the constructor, for the style picked at runtime if there is one.
+                // Example: style "ROCK" and "3" give "<exe dir>\SOUNDBANK\drum\ROCK\ROCK_3.hsv".
+                string mode = (evSet.Cur_drum_mode == "" || evSet.Cur_drum_mode == null) ? uCfg.cfg_drum_mode : evSet.Cur_drum_mode;
+                filepath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\SOUNDBANK\\drum\\" + mode + "\\" + mode + "_" + value + ".hsv";
                 strSoundfile = filepath;
             }
         }        

@@ -461,6 +461,7 @@ namespace omniano
                     }
                 }
                 DRBtn[i].Sound = sound[i];
+                DRBtn[i].SoundFile = i + "";
                 // Pads are painted into the back buffer, not onto the screen.
                 DRBtn[i].Paint(this.gxBuffer);
             }

@@ -520,6 +520,7 @@ namespace omniano
 				wBtnKey[i].Image = whiteNormal;
 				wBtnKey[i].ImageDown = whitePressed;
 				wBtnKey[i].Sound = sound[curKey];
+				wBtnKey[i].SoundFile = curKey.ToString();
 				wBtnKey[i].Paint(gxBuffer);
 				//다음 Y좌표로 이동
 				kbXpos2 += kbYpos;
@@ -571,6 +572,7 @@ namespace omniano
 					wBtnKey2[i].Image = whiteNormal;
 					wBtnKey2[i].ImageDown = whitePressed;
 					wBtnKey2[i].Sound = sound[curKey];
+					wBtnKey2[i].SoundFile = curKey.ToString();
 					wBtnKey2[i].Paint(gxBuffer);
 					//다음 Y좌표로 이동
 					kbXpos2 += kbYpos;
@@ -624,6 +626,7 @@ namespace omniano
 				bBtnKey[i].Image = blackNormal;
 				bBtnKey[i].ImageDown = blackPressed;
 				bBtnKey[i].Sound = sound[curKey];
+				bBtnKey[i].SoundFile = curKey.ToString();
 				bBtnKey[i].Paint(gxBuffer);
 			}
 			if (evSet.PianoRowMode == 1)
@@ -652,6 +655,7 @@ namespace omniano
 					bBtnKey2[i].Image = blackNormal;
 					bBtnKey2[i].ImageDown = blackPressed;
 					bBtnKey2[i].Sound = sound[curKey];
+					bBtnKey2[i].SoundFile = curKey.ToString();
 					bBtnKey2[i].Paint(gxBuffer);
 				}
 			}

@@ -77,9 +77,14 @@ namespace omniano.Tests
         /// <summary>Writes the angle that the phone's system keeps, into Mono's registry of this run.</summary>
         public void SetMotionAngle(int angle)
         {
+            // The key is written beside the registry and moved into place in one step: a key that
+            // Mono reads before its values are there stays empty for the rest of the run.
             string key = Path.Combine(Dir, ".mono", "registry", "CurrentUser", "controlpanel", "motionsensor");
-            Directory.CreateDirectory(key);
-            File.WriteAllText(Path.Combine(key, "values.xml"), "<values>\n<value name=\"ACCSAngle\"\ntype=\"int\">" + angle + "</value>\n</values>\n");
+            string written = Path.Combine(Dir, "motionsensor");
+            Directory.CreateDirectory(written);
+            File.WriteAllText(Path.Combine(written, "values.xml"), "<values>\n<value name=\"ACCSAngle\"\ntype=\"int\">" + angle + "</value>\n</values>\n");
+            Directory.CreateDirectory(Path.GetDirectoryName(key));
+            Directory.Move(written, key);
         }
 
         public string Output { get { lock (output) return output.ToString(); } }

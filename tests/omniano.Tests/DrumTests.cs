@@ -44,12 +44,20 @@ namespace omniano.Tests
         }
 
         [Fact]
-        public void Without_preloading_a_pad_loads_its_sound_from_the_bank_on_first_press()
+        public void Without_preloading_a_pad_loads_its_sound_from_the_bank_of_the_current_style_on_first_press()
         {
             using (App app = Drum("sndmemcpy=0", "crack_glass=0"))
             {
-                app.Tap(X(10), Y(10));
-                Assert.True(app.WaitOutput(Played("POP", 10)), app.Output);
+                app.Tap(X(0), Y(0));
+                Assert.True(app.WaitOutput(Played("POP", 0)), app.Output);
+                app.Tap(StyleX, RockY - 2 * 65);
+                Assert.True(app.Shows(StyleX, RockY - 2 * 65, "drum.drum_top_4_p"));
+                int mark = app.Mark;
+                app.Tap(X(0), Y(0));
+                Assert.True(app.WaitOutput(Played("HIPHOP", 0)), app.Since(mark));
+                app.Tap(X(1), Y(1));
+                Assert.True(app.WaitOutput(Played("HIPHOP", 1)), app.Since(mark));
+                Assert.DoesNotContain(Played("POP", 1), app.Since(mark));
             }
         }
 

@@ -127,6 +127,25 @@ namespace omniano.Tests
         }
 
         [Fact]
+        public void Without_preloading_keys_load_the_notes_of_a_new_octave_on_their_first_press()
+        {
+            using (App app = Piano("sndmemcpy=0", "multic=0"))
+            {
+                app.Tap(KeyX, Bottom);
+                Assert.True(app.WaitOutput(Played(40)));
+                // Octave 2 is the third button from the bottom.
+                app.Tap(NaviX, 550 - 2 * 50 + 25);
+                Thread.Sleep(1000);
+                int mark = app.Mark;
+                app.Tap(KeyX, Bottom);
+                Assert.True(app.WaitOutput(Played(16)), app.Since(mark));
+                app.Tap(KeyX, Second);
+                Assert.True(app.WaitOutput(Played(18)), app.Since(mark));
+                Assert.DoesNotContain(Played(42), app.Since(mark));
+            }
+        }
+
+        [Fact]
         public void Row_buttons_switch_between_two_rows_of_curPos_and_curPos_plus_1_and_one_row()
         {
             using (App app = Piano("multic=0"))

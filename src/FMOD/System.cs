@@ -65,7 +65,10 @@ namespace FMOD
 	        // typically be called a bunch of times.
 	        foreach (GCHandle pinHandle in m_Handles)
 	        {
-	            if (pinHandle.AddrOfPinnedObject() == handle)
+	            // On runtime major version 1 GetFileHandle handed out the pinned address plus 4.
+	            IntPtr pinned = pinHandle.AddrOfPinnedObject();
+	            if (Environment.Version.Major == 1) pinned = new IntPtr(pinned.ToInt32()+4);
+	            if (pinned == handle)
 	            {
 	                pinHandle.Free();
 	                // Removing during foreach is allowed only because the break follows at once.

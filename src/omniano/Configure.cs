@@ -20,7 +20,7 @@ namespace omniano
 
 		~Configure()
 		{
-			Dispose(true);
+			Dispose(false);
 		}
 
 		public void Dispose()
@@ -40,6 +40,8 @@ namespace omniano
 			
 				if (this.mTimer != null)
 					this.mTimer.Dispose();
+				if (this.timerCheckButton != null)
+					this.timerCheckButton.Dispose();
 			}
 
 			_alreadyDisposed = true;
@@ -202,9 +204,11 @@ namespace omniano
 			// below the last row. That bottom is kept once as the list height and fixes the size
 			// of backBitmap.
 			int toBottom = SetImage(gxBuffer, false);
+			if(backBuffer != null) backBuffer.Dispose();
 			if(!Options_Height_setted) {
 				Op_Form_Height = toBottom;
 				Options_Height_setted = true;
+				if(backBitmap != null) backBitmap.Dispose();
 				backBitmap = new Bitmap(owner.Width, Op_Form_Height);
 				evSet.debug_print("[OPTIONS] 그려진영역 크기",Op_Form_Height);
 			}
@@ -268,6 +272,10 @@ namespace omniano
 			btnDone.ImageDown = cImg_done_pressed;
 			btnDone.Paint(gx);
 			btnDone.MouseUpReDraw = false;
+			f.Dispose();
+			f2.Dispose();
+			ia.Dispose();
+			fontColor.Dispose();
 		}
 
 		private void Attach(Form owner) {
@@ -369,6 +377,7 @@ namespace omniano
 				// Each group header takes the title bar height plus a 10 px gap.
 				y+= rect.Size.Height + 10;
 				
+				drawBrush.Dispose();
 				drawBrush = new SolidBrush(Color.Black);
 
 				id = "";
@@ -747,7 +756,7 @@ namespace omniano
 									gx.DrawImage(cImg_options_off, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, cImgBtn_Option[i][OPTION_PREV].getClientArea.Top);
 									// The same image is also drawn into backBuffer, so later
 									// slides that copy from backBitmap show the new value.
-									this.backBuffer.DrawImage(cImg_options_off, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, curMaxYpos - (evSet.env_sHeight - cImgBtn_Option[i][OPTION_PREV].getClientArea.Top));
+									this.backBuffer.DrawImage(cImg_options_off, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, curMaxYpos - (evSet.env_sHeight - cImgBtn_Option[i][OPTION_PREV].getClientArea.Top) - margin_top);
 								} else {
 									gx.DrawImage(cImg_options, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, cImgBtn_Option[i][OPTION_PREV].getClientArea.Top);
 									gx.DrawString(nextVal, smallDefaultFont, drawBrush_white, new Rectangle(
@@ -758,10 +767,10 @@ namespace omniano
 										strFormat);
 				
 				
-									this.backBuffer.DrawImage(cImg_options, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, curMaxYpos - (evSet.env_sHeight - cImgBtn_Option[i][OPTION_PREV].getClientArea.Top));
+									this.backBuffer.DrawImage(cImg_options, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, curMaxYpos - (evSet.env_sHeight - cImgBtn_Option[i][OPTION_PREV].getClientArea.Top) - margin_top);
 									backBuffer.DrawString(nextVal, smallDefaultFont, drawBrush_white, new Rectangle(
 										cImgBtn[i].getClientArea.Left + cImg_options_dumm.Width,
-										curMaxYpos - (evSet.env_sHeight - cImgBtn[i].getClientArea.Top),
+										curMaxYpos - (evSet.env_sHeight - cImgBtn[i].getClientArea.Top) - margin_top,
 										cImgBtn[i].getClientArea.Width - cImg_options_dumm.Width*2,
 										cImgBtn[i].getClientArea.Height),
 										strFormat);
@@ -788,7 +797,7 @@ namespace omniano
 									// the full button image is redrawn there even for a NEXT
 									// press.
 									gx.DrawImage(cImg_options_off, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, cImgBtn_Option[i][OPTION_PREV].getClientArea.Top);
-									this.backBuffer.DrawImage(cImg_options_off, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, curMaxYpos - (evSet.env_sHeight - cImgBtn_Option[i][OPTION_PREV].getClientArea.Top));
+									this.backBuffer.DrawImage(cImg_options_off, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, curMaxYpos - (evSet.env_sHeight - cImgBtn_Option[i][OPTION_PREV].getClientArea.Top) - margin_top);
 								} else {
 									gx.DrawImage(cImg_options, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, cImgBtn_Option[i][OPTION_PREV].getClientArea.Top);
 									gx.DrawString(prevVal, smallDefaultFont, drawBrush_white, new Rectangle(
@@ -798,10 +807,10 @@ namespace omniano
 										cImgBtn[i].getClientArea.Height),
 										strFormat);
 									
-									this.backBuffer.DrawImage(cImg_options, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, curMaxYpos - (evSet.env_sHeight - cImgBtn_Option[i][OPTION_PREV].getClientArea.Top));
+									this.backBuffer.DrawImage(cImg_options, cImgBtn_Option[i][OPTION_PREV].getClientArea.Left, curMaxYpos - (evSet.env_sHeight - cImgBtn_Option[i][OPTION_PREV].getClientArea.Top) - margin_top);
 									backBuffer.DrawString(prevVal, smallDefaultFont, drawBrush_white, new Rectangle(
 										cImgBtn[i].getClientArea.Left + cImg_options_dumm.Width,
-										curMaxYpos - (evSet.env_sHeight - cImgBtn[i].getClientArea.Top),
+										curMaxYpos - (evSet.env_sHeight - cImgBtn[i].getClientArea.Top) - margin_top,
 										cImgBtn[i].getClientArea.Width - cImg_options_dumm.Width*2,
 										cImgBtn[i].getClientArea.Height),
 										strFormat);

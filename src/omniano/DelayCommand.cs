@@ -304,7 +304,7 @@ using omniano;
             // image is drawn.
             if (this.item_type.ToUpper() == "TOGGLE")
             {
-                if (this.toggled == false)
+                if (this.toggled == false || this.imageDown == null)
                 {
                     gx.DrawImage((Image)this.image, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
                 }
@@ -334,7 +334,7 @@ using omniano;
 
         ~ConfigControl()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         public void Dispose() // called directly to explicitly free both the parent and child
@@ -618,7 +618,7 @@ using omniano;
             // Every key is subscribed to the same form events, so each key sees every press and
             // must filter with HitTest. A channel of 999 marks a key with no sound; such a key
             // bypasses chord handling.
-            if (uCfg.cfg_multic == "1" && (this.SoundChannel != 999))
+            if (uCfg != null && uCfg.cfg_multic == "1" && (this.SoundChannel != 999))
             {
                 if (HitTest(e.X, e.Y))
                 {
@@ -670,7 +670,7 @@ using omniano;
             {
                 if (e.Button == MouseButtons.Left)
                 {
-                    if (uCfg.cfg_keymode == "1")
+                    if (uCfg != null && uCfg.cfg_keymode == "1")
                     {
                         // With keymode "1", dragging with the button held sounds each key entered.
                         // A key that is already sounding has currentSoundChannel equal to its own
@@ -696,7 +696,7 @@ using omniano;
 
                     Paint(gx);
 
-                    if (this.soundChannel != 999)
+                    if (uCfg != null && this.soundChannel != 999)
                     {
                         currentSoundChannel = this.soundChannel;
 
@@ -859,7 +859,7 @@ using omniano;
             imgAttr.SetColorKey(Color.Magenta, Color.Magenta);
             // Keys created under another paint mode skip drawing entirely. This keeps stale keys
             // from painting over the current layout.
-            if (cPAINT_MODE != evSet.PAINTMODE) return;
+            if (evSet != null && cPAINT_MODE != evSet.PAINTMODE) return;
 
             try
             {
@@ -903,7 +903,7 @@ using omniano;
 
         ~InsControlPiano()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         public void Dispose() // called directly to explicitly free both the parent and child

@@ -124,6 +124,7 @@ namespace Omniano
             }
             int startChannel = speaker.playSound(this.sound, 1 << 28);
             this.channelThis = speaker.channel(startChannel);
+            if (playFTimer != null) playFTimer.Dispose();
             playFTimer = new System.Windows.Forms.Timer();
             this.playFTimer.Enabled = true;
             // Each one-second tick checks the channel. The timer is disposed on the first tick

@@ -125,6 +125,7 @@ namespace omniano
                     evSet.rWidth(405), evSet.rHeight(690),
                 new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip));
             fMine.Dispose();
+            myBrush.Dispose();
         }
         private Font CreateRotatedFont(String fontname, int angleInDegrees, float fontSize)
         {
@@ -177,17 +178,23 @@ namespace omniano
 
         public void resetAllObject()
         {
+            // The bitmaps are released before the fields are cleared.
             if (background != null)
+            {
+                background.Dispose();
                 background = null;
+            }
 
-            
             if (outerBackground != null)
+            {
+                outerBackground.Dispose();
                 outerBackground = null;
+            }
            
         }
         ~InfoForm()
         {
-            Dispose(true);
+            Dispose(false);
         }
         /// <summary>
         /// Performs application-defined tasks associated with freeing, 

@@ -28,7 +28,7 @@ namespace omniano
         //Finalize method
         ~InsControl()
         {
-            Dispose(true);
+            Dispose(false);
         }
     
         public void Dispose()

@@ -324,7 +324,7 @@ namespace omniano
         }
         ~InsControlDrum()
         {
-            Dispose(true);
+            Dispose(false);
         }
         /// <summary>
         /// Performs application-defined tasks associated with freeing, 

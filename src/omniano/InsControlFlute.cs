@@ -236,7 +236,7 @@ namespace omniano
         /// <param name="owner"></param>
         public void AttachRelease(Form owner)
         {
-            ControlTimer.Enabled = false;
+            if (ControlTimer != null) ControlTimer.Enabled = false;
             // Removing a new delegate works because delegates compare by target and method. This
             // detaches the handlers added in Attach.
             owner.MouseDown -= new MouseEventHandler(owner_MouseDown);
@@ -271,7 +271,7 @@ namespace omniano
         /// <param name="e"></param>
         public virtual void owner_MouseDown(object sender, MouseEventArgs e)
         {
-            if (uCfg.cfg_multic == "1" && SoundChannel != 999)//not mono profile
+            if (uCfg != null && uCfg.cfg_multic == "1" && SoundChannel != 999)//not mono profile
             {
                 if (HitTest(e.X, e.Y))
                 {
@@ -327,7 +327,7 @@ namespace omniano
             {
                 // Only in keymode "1": a drag with the left button held presses any key it crosses
                 // that has not yet sounded.
-                if(uCfg.cfg_keymode=="1" && currentSoundChannel!=soundChannel)
+                if(uCfg != null && uCfg.cfg_keymode=="1" && currentSoundChannel!=soundChannel)
                     mouseClickProcess(e);
             }
         }
@@ -424,7 +424,7 @@ namespace omniano
         private void MicInProcess()
         {
             // 15 is the microphone level that counts as blowing.
-            if (evSet.MicIN_db >= 15 && pushed && soundChannel!=999)
+            if (evSet != null && evSet.MicIN_db >= 15 && pushed && soundChannel!=999)
             {
                 currentSoundChannel = soundChannel;
                 if (uCfg.cfg_soundthread == "1")
@@ -509,7 +509,7 @@ namespace omniano
             iiattr.SetColorKey(Color.Magenta, Color.Magenta);
             // cPAINT_MODE is captured at construction. The key draws only while evSet.PAINTMODE
             // still matches it, and otherwise nothing is drawn.
-            if (cPAINT_MODE == evSet.PAINTMODE)
+            if (evSet == null || cPAINT_MODE == evSet.PAINTMODE)
             {
                 if ((pushed == false) || (imageDown == null))
                 {
@@ -562,7 +562,7 @@ namespace omniano
         /// </summary>
         ~InsControlFlute()
         {
-            this.Dispose(true);
+            this.Dispose(false);
         }
         
         /// <summary>
@@ -593,7 +593,6 @@ namespace omniano
             //Check to clean all resources
             if (isDisposing)
             {
-                resetAllObject();
                 if (Image != null)
                 {
                     Image.Dispose();
@@ -602,6 +601,7 @@ namespace omniano
                 {
                     ImageDown.Dispose();
                 }
+                resetAllObject();
                 if(ControlTimer!=null){ControlTimer.Dispose();}
             }
             // Set even when isDisposing is false, so a later Dispose() does nothing.

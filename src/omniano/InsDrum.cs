@@ -729,7 +729,7 @@ namespace omniano
         
         ~InsDrum()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         public void Dispose()
@@ -746,6 +746,7 @@ namespace omniano
             if (isDisposing)
             {
                 resetAllObject();
+                if (speaker != null) speaker.close();
             }
             _alreadyDisposed = true;
         }

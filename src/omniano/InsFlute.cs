@@ -72,6 +72,7 @@ namespace omniano
         private void MicInTimer_start()
         {
             //timer setting
+            if (MicInTimer != null) MicInTimer.Dispose();
             MicInTimer = new System.Windows.Forms.Timer();
 
             // 200 ms gives five microphone polls a second.
@@ -110,6 +111,7 @@ namespace omniano
         public void setupSound()
         {
             // sound setup
+            if (speaker != null) speaker.close();
             speaker = new Speaker();
             speaker.open(44100, 16, false, 16, 16);
             string temp = "";
@@ -222,7 +224,7 @@ namespace omniano
                 new int[] { 41,  43,  46, 48, 50, 53 }, // 5번 페이지
                 new int[] { 53,  55,  58, 60, 62, 65 }, // 6번 페이지
                 new int[] { 65,  67,  70, 72, 74, 77 }, // 7번 페이지
-                new int[] { 77,  79,  82, 84, 86, 88 }  // 8번 페이지
+                new int[] { 77,  79,  82, 84, 86, 0 }   // 8번 페이지
             };
             // Must run before the black keys below read bBtnKeyYpos.
             setBlackYPos();
@@ -533,7 +535,8 @@ namespace omniano
             {
                 // Buttons stack upward from the bar's bottom in unscaled 68 px steps: with a bar
                 // bottom of 700, button 0 is at 632 and button 6 at 224. Note number 999 is only a
-                // placeholder for buttons that play nothing.
+                // placeholder for buttons that play nothing. The old button is released first.
+                if (naviBtnR[i] != null) naviBtnR[i].AttachRelease(owner);
                 naviBtnR[i] = new InsControlFlute(owner, new System.Drawing.Point(60, naviClientArea.Y + naviClientArea.Height - ((i + 1) * heightAdd))
                                             , "", 999, speaker, uCfg, evSet);
                 naviBtnR[i].Env_resRateX = evSet.env_resRateX;
@@ -572,6 +575,7 @@ namespace omniano
             }
             if (arrowRightBtn != null && arrowRightBtn.IsPressedOneTime)
             {
+                arrowRightBtn.IsPressedOneTime = false;
                 row_one_mode();
             }
             if (arrowRightBtn2 != null && arrowRightBtn2.IsPressedOneTime)
@@ -592,6 +596,8 @@ namespace omniano
             // ROW1 is the two-column layout; only the mode changes here, and draw_keybutton reads
             // it the next time it runs.
             pianoRowMode = Constomniano.PIANO_2ROW;
+            // The second column reads row curPos + 1, so the top position 6 moves down to 5.
+            if (curPos == 6) curPos = 5;
             owner.Invalidate();
         }
         /*  1단 모드 시작
@@ -623,7 +629,9 @@ namespace omniano
         private void naviBtnR_Click(object sender, EventArgs e, int sCurPos, InsControlFlute naviBtnR)
         {
             // The highlight is drawn into the buffer at once; the other layers follow on the
-            // owner's repaint.
+            // owner's repaint. In two-column mode the top position 6 has no row above it for the
+            // second column and is refused.
+            if (pianoRowMode == Constomniano.PIANO_2ROW && sCurPos == 6) return;
             curPos = sCurPos;
 
             ImageAttributes iaPopup = new ImageAttributes();
@@ -633,7 +641,7 @@ namespace omniano
                 Rectangle ct = naviBtnR.getClientArea;
                 borderPopUp = new Rectangle(ct.X, naviBtnR.getClientArea.Y, naviBtnR.getClientArea.Width, naviBtnR.getClientArea.Height);
             }
-            gxBuffer.DrawImage(naviBtn, borderPopUp, 0, 0, naviBar.Size.Width, naviBar.Size.Height, GraphicsUnit.Pixel, iaPopup);
+            gxBuffer.DrawImage(naviBtn, borderPopUp, 0, 0, naviBtn.Size.Width, naviBtn.Size.Height, GraphicsUnit.Pixel, iaPopup);
            
             owner.Invalidate();
 
@@ -717,10 +725,12 @@ namespace omniano
 
                 if (bBtnKey[i] != null)
                 {
+                    bBtnKey[i].AttachRelease(owner);
                     bBtnKey[i] = null;
                 }
                 if (bBtnKey2[i] != null)
                 {
+                    bBtnKey2[i].AttachRelease(owner);
                     bBtnKey2[i] = null;
                 }
             }
@@ -728,10 +738,12 @@ namespace omniano
             {
                 if (wBtnKey[i] != null)
                 {
+                    wBtnKey[i].AttachRelease(owner);
                     wBtnKey[i] = null;
                 }
                 if (wBtnKey2[i] != null)
                 {
+                    wBtnKey2[i].AttachRelease(owner);
                     wBtnKey2[i] = null;
                 }
             }
@@ -739,12 +751,14 @@ namespace omniano
             {
                 if (naviBtnR[i] != null)
                 {
+                    naviBtnR[i].AttachRelease(owner);
                     naviBtnR[i] = null;
 
                 }
             }
             if (speaker != null)
             {
+                speaker.close();
                 speaker = null;
             }
             for (int i = 0; i < sound.Length; i++)
@@ -757,7 +771,7 @@ namespace omniano
         }
         ~InsFlute()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         #region IDisposable Members
@@ -765,6 +779,7 @@ namespace omniano
         public void Dispose()
         {
             Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         /// <summary>
@@ -839,6 +854,10 @@ namespace omniano
                 if (MicInTimer != null)
                 {
                     MicInTimer.Dispose();
+                }
+                foreach (Bitmap b in new Bitmap[] { topBoard, whiteNormal, whitePressed, whiteDumm, blackNormal, blackPressed, naviBar, naviBtn, naviBtnRImg, chordBar })
+                {
+                    if (b != null) b.Dispose();
                 }
             }
 

@@ -216,7 +216,8 @@ namespace omniano
                     new int[] { 76, 78, 80, 81, 83, 85, 87, 88 } };
 
             // Each row has six black key codes. The sixth repeats the first code of the next row,
-            // so it pairs with bBtnKeyYpos, which also has six entries per row.
+            // so it pairs with bBtnKeyYpos, which also has six entries per row; the last row has
+            // none above it and pads with 0.
             int[][] bBtnKeyCode = new int[7][] {
                                                 new int[]{5, 7, 10, 12, 14, 17 },
                                                 new int[]{ 17, 19, 22, 24, 26, 29 } ,
@@ -224,7 +225,7 @@ namespace omniano
                                                 new int[] { 41, 43, 46, 48, 50, 53 } ,
                                                 new int[] { 53, 55, 58, 60, 62, 65 } ,
                                                 new int[] { 65, 67, 70, 72, 74, 77 } ,
-                                                new int[] { 77, 79, 82, 84, 86, 88 }
+                                                new int[] { 77, 79, 82, 84, 86, 0 }
             };
 
             setBlackYPos();
@@ -310,8 +311,8 @@ namespace omniano
                 tmpPosWhitKey = 0;
                 for (int i = 0; i < wBtnKey.Length; i++)
                 {
-                    // Two-row mode reads row curPos + 1, so it needs curPos to be at most 5. With
-                    // naviBtnR it can reach 6, which indexes past the seven code rows.
+                    // Two-row mode reads row curPos + 1, so it needs curPos to be at most 5;
+                    // naviBtnR_Click and row_two_mode keep it there.
                     keyCode = wBtnKeyCode[curPos + 1][wBtnKey.Length - i - 1];
 
                     // The width is truncated before doubling, which puts this second row directly
@@ -568,14 +569,14 @@ namespace omniano
 
             //하단 화살표 코드
             arrowRightBtn = new InsControl(owner,
-                                    new Point((int)(evSet.env_TopBar / 2 - (arrow_right2.Size.Width / 2)), 10 + arrow_right.Size.Height + 10),
+                                    new Point((int)(evSet.env_TopBar / 2 - (arrow_right.Size.Width / 2)), 10 + arrow_right2.Size.Height + 10),
                                                                               "",
                                                                               999,
                                                                               speaker,
                                                                               uCfg,
                                                                               evSet);
 
-            // This lower arrow sits one arrow height plus 10 px below the upper one at y 10. In
+            // This lower arrow sits 10 px below the upper one at y 10. In
             // timerCheckButton it selects one-row mode, and the upper arrow selects two-row mode.
             arrowRightBtn.Env_resRateX = evSet.env_resRateX;
             arrowRightBtn.Env_resRateY = evSet.env_resRateY;
@@ -587,7 +588,7 @@ namespace omniano
             
             //상단 화살표 코드
             arrowRightBtn2 = new InsControl(owner,
-                                    new Point((int)(evSet.env_TopBar / 2 - (arrow_right.Size.Width / 2)), 10),
+                                    new Point((int)(evSet.env_TopBar / 2 - (arrow_right2.Size.Width / 2)), 10),
                                     "", // SWITCH
                                     999,
                                     speaker,
@@ -692,7 +693,7 @@ namespace omniano
             // must have run before this timer fires.
             if (arrowRightBtn.IsPressedOneTime == true)
             {
-               
+                arrowRightBtn.IsPressedOneTime = false;
                 row_one_mode();
                 
             }
@@ -718,6 +719,8 @@ namespace omniano
         private void row_two_mode()
         {
             pianoRowMode = 1;
+            // The second row reads curPos + 1, so the top position 6 moves down to 5.
+            if (curPos == 6) curPos = 5;
             owner.Invalidate();
         }
 
@@ -754,7 +757,9 @@ namespace omniano
         private void naviBtnR_Click(object sender, EventArgs e, int sCurPos, InsControl naviBtnR)
         {
             // The indicator is drawn at once on the tapped button, and the invalidate then redraws
-            // the keys for the new octave.
+            // the keys for the new octave. In two-row mode the top position 6 has no row above it
+            // for the second row and is refused.
+            if (pianoRowMode == 1 && sCurPos == 6) return;
             curPos = sCurPos;
             ImageAttributes ia = new ImageAttributes();
             ia.SetColorKey(Color.Magenta, Color.Magenta);
@@ -770,8 +775,8 @@ namespace omniano
                cbrect,
                0,
                0,
-               naviBar.Size.Width,
-               naviBar.Size.Height,
+               naviBtn.Size.Width,
+               naviBtn.Size.Height,
                GraphicsUnit.Pixel,
                ia);
             owner.Invalidate();	
@@ -870,12 +875,13 @@ namespace omniano
 
         ~InsGuitar()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         public void Dispose()
         {
             Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         protected virtual void Dispose(bool isDisposing)

@@ -228,11 +228,14 @@ namespace omniano
 		/// <summary>
 		/// Moves by half an octave by switching between the C and F layouts. curPos changes only
 		/// when the step crosses a C. Up from C4 gives F4, and up again gives C5. Down from C4
-		/// gives F3, and down again gives C3.
+		/// gives F3, and down again gives C3. A step past C0 or past the top position (7, or 6 in
+		/// two-row mode, whose second row is curPos + 1) is refused.
 		/// </summary>
 		private void half_octave(int upDown)
 		{
 			evSet.debug_print("하프octave변경", upDown.ToString());
+			if (evSet.Pianocode == "C" && upDown < 0 && curPos == 0) return;
+			if (evSet.Pianocode == "F" && upDown > 0 && curPos + evSet.PianoRowMode >= 7) return;
 			if (evSet.Pianocode == "C")
 			{
 				evSet.Pianocode = "F";
@@ -377,7 +380,7 @@ namespace omniano
 			eArrBKey[4] = new int[] { 41, 43, 46, 48, 50, 53 };
 			eArrBKey[5] = new int[] { 53, 55, 58, 60, 62, 65 };
 			eArrBKey[6] = new int[] { 65, 67, 70, 72, 74, 77 };
-			eArrBKey[7] = new int[] { 77, 79, 82, 84, 86, 88 };
+			eArrBKey[7] = new int[] { 77, 79, 82, 84, 86, 0 };
 
 			int[][] arrBKey = eArrBKey;
 
@@ -1052,6 +1055,8 @@ namespace omniano
 		{
 			evSet.debug_print("두줄모드 시작");
 			evSet.PianoRowMode = 1;
+			// The second row reads curPos + 1, so the top position 7 moves down to 6.
+			if (curPos == 7) curPos = 6;
 			resetAllObject();
 			evSet.SlidingOFF = 1;
 			owner.Invalidate();
@@ -1078,7 +1083,7 @@ namespace omniano
 			attr.SetColorKey(Color.Magenta, Color.Magenta);
 			Rectangle bl = naviBtnR.getClientArea;
 			Rectangle blut = new Rectangle(bl.X, naviBtnR.getClientArea.Y, naviBtnR.getClientArea.Width, naviBtnR.getClientArea.Height);
-			gxBuffer.DrawImage(naviBtn, blut, 0, 0, naviBar.Size.Width, naviBar.Size.Height, GraphicsUnit.Pixel, attr);
+			gxBuffer.DrawImage(naviBtn, blut, 0, 0, naviBtn.Size.Width, naviBtn.Size.Height, GraphicsUnit.Pixel, attr);
 			evSet.SlidingOFF = 1;
 			owner.Invalidate();
 		}
@@ -1147,7 +1152,7 @@ namespace omniano
 		#endregion
 		~InsPiano()
 		{
-			Dispose(true);
+			Dispose(false);
 		}
 		public void Dispose()
 		{

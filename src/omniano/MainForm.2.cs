@@ -499,6 +499,11 @@ namespace Omniano
         /// </summary>
         private void draw_controls()
         {
+            // The buttons of the previous paint are released before new ones are made.
+            foreach (ImageButton2 old in new ImageButton2[] { arrowLeftBtn, arrowLeftBtn2, arrowRightBtn, arrowRightBtn2, infoBtn, exitBtn })
+            {
+                if (old != null) old.AttachRelease(this);
+            }
             // Single-step left arrow, placed just above the double-step one at the bottom.
             arrowLeftBtn = new ImageButton2(
                                 this, 
@@ -525,13 +530,13 @@ namespace Omniano
             arrowLeftBtn2.ImageDown = arrowLeftPressed2;
             arrowLeftBtn2.Paint(gxBuffer);
 
-            // Single-step right arrow, below the top one by arrowRight's height plus two
+            // Single-step right arrow, below the top one by arrowRight2's height plus two
             // env_multic_bounce margins.
             arrowRightBtn = new ImageButton2(
                                 this,
                                 new Point(
-                                    (int)env_TopBar / 2 - arrowRight2.Size.Width / 2,
-                                    env_multic_bounce + arrowRight.Size.Height + env_multic_bounce),
+                                    (int)env_TopBar / 2 - arrowRight.Size.Width / 2,
+                                    env_multic_bounce + arrowRight2.Size.Height + env_multic_bounce),
                                 "",
                                 999,
                                 speaker);
@@ -543,7 +548,7 @@ namespace Omniano
             arrowRightBtn2 = new ImageButton2(
                                 this,
                                 new Point(
-                                (int)env_TopBar / 2 - arrowRight.Size.Width / 2,
+                                (int)env_TopBar / 2 - arrowRight2.Size.Width / 2,
                                 env_multic_bounce),
                                 "",
                                 999,
@@ -684,8 +689,11 @@ namespace Omniano
         {
             string skinResPath = "Omniano.SKIN." + cfg_skin + "." + env_resType + ".";
 
-           aboutForm f = new aboutForm(new Bitmap(asm.GetManifestResourceStream(skinResPath + "info.png")), Color.Magenta);
+           Bitmap info = new Bitmap(asm.GetManifestResourceStream(skinResPath + "info.png"));
+           aboutForm f = new aboutForm(info, Color.Magenta);
             f.ShowDialog();
+            f.Dispose();
+            info.Dispose();
         }
         
         /// <summary>

@@ -319,7 +319,8 @@ namespace omniano
 					si.sliding_process();
 					evSet.SlidingON = 0;
 					// Keep a copy, not the live buffer, so the next switch slides from this screen
-					// while the new mode draws into offBitmap.
+					// while the new mode draws into offBitmap. The copy it replaces is released.
+					if (evSet.OffBitmap_prev != offBitmap) evSet.OffBitmap_prev.Dispose();
 					evSet.OffBitmap_prev = new Bitmap(offBitmap);
 				}
 			}

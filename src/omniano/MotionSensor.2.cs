@@ -96,7 +96,7 @@ namespace Omniano
             pBufferOut = LocalAlloc(LPTR, (uint)bufferOut.Length);
             // Share mode 0 opens the device exclusively for the length of this call.
             handle = CECreateFileW( "ACS1:", GENERIC_READ_WRITE, 0, IntPtr.Zero, OPEN_EXISTING, 0, IntPtr.Zero); 
-            CEDeviceIoControl( handle, IOCTL_ACS_ON, IntPtr.Zero, 0, pBufferOut, (uint)bufferOut.Length, ref bytesreturn, IntPtr.Zero); 
+            state = CEDeviceIoControl( handle, IOCTL_ACS_ON, IntPtr.Zero, 0, pBufferOut, (uint)bufferOut.Length, ref bytesreturn, IntPtr.Zero) != 0; 
             Marshal.Copy(pBufferOut, bufferOut, 0, bufferOut.Length);
             if (pBufferOut != IntPtr.Zero) LocalFree(pBufferOut);
             CloseHandle(handle);
@@ -115,7 +115,7 @@ namespace Omniano
             pBufferOut = LocalAlloc(LPTR, (uint)bufferOut.Length);
 
             handle = CECreateFileW( "ACS1:", GENERIC_READ_WRITE, 0, IntPtr.Zero, OPEN_EXISTING, 0, IntPtr.Zero); 
-            CEDeviceIoControl( handle, IOCTL_ACS_OFF, IntPtr.Zero, 0, pBufferOut, (uint)bufferOut.Length, ref bytesreturn, IntPtr.Zero); 
+            state = CEDeviceIoControl( handle, IOCTL_ACS_OFF, IntPtr.Zero, 0, pBufferOut, (uint)bufferOut.Length, ref bytesreturn, IntPtr.Zero) != 0; 
             Marshal.Copy(pBufferOut, bufferOut, 0, bufferOut.Length);
             if (pBufferOut != IntPtr.Zero) LocalFree(pBufferOut);
             CloseHandle(handle);            

@@ -119,7 +119,7 @@ namespace omniano
             IntPtr ot = new IntPtr();
             bBufferIn[0] = ACS_TEST_ID;
             dt = LocalAlloc(LPTR, (uint)bBufferIn.Length);
-            Marshal.Copy(dt, bBufferIn, 0, bBufferIn.Length);
+            Marshal.Copy(bBufferIn, 0, dt, bBufferIn.Length);
 
             ot = LocalAlloc(LPTR, (uint)bBufferOut.Length);
 
@@ -139,6 +139,7 @@ namespace omniano
             {
                 IntPtr i = LocalFree(ot);
             }
+            LocalFree(dt);
             CloseHandle(handle);
             return res;
         }
@@ -156,7 +157,8 @@ namespace omniano
 			bBufferIn[0] = ACS_TEST_ID;
             // 64 is LPTR, a zero-filled fixed block.
             dt = LocalAlloc(64, (uint)bBufferIn.Length);
-            Marshal.Copy(dt, bBufferIn, 0, bBufferIn.Length);
+            Marshal.Copy(bBufferIn, 0, dt, bBufferIn.Length);
+            ot = LocalAlloc(64, (uint)bBufferOut.Length);
 		
 		    handle = CreateFile("ACS1:", GENERIC_READ_WRITE, 0, 0, OPEN_EXISTING, 0, 0);
 		
@@ -175,6 +177,7 @@ namespace omniano
             {
                 IntPtr i = LocalFree(ot);
             }
+            LocalFree(dt);
             CloseHandle(handle);
             return res;
         }

@@ -203,7 +203,7 @@ namespace omniano
         // class for dispose
         ~MsgBox()
         {
-            this.Dispose(true);		
+            this.Dispose(false);		
         }
         public void Dispose()
         {
@@ -216,6 +216,7 @@ namespace omniano
             if (isDisposing)
             {
                 this.resetAllObject();
+                if (outerBackground != null) outerBackground.Dispose();
             }
             _alreadyDisposed = true;
         }

@@ -70,6 +70,9 @@ namespace Omniano
             param.nWidth = imageNext.Size.Width;
             param.screenHeight = owner.Height;
             param.screenWidth = owner.Width;
+            // Each call slides from the start again.
+            cur_y = 0;
+            sliding_end = false;
 
             Graphics g = owner.CreateGraphics();
             try

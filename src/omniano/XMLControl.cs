@@ -28,6 +28,7 @@ namespace Omniano
             // With no resolver, external DTDs and entities referenced by the file are not fetched.
             this.xmldoc.XmlResolver = null;
             this.xmldoc.Load(fileStream);                
+            fileStream.Close();
         }
 
         /// <summary>

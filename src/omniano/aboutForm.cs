@@ -123,6 +123,10 @@ namespace Omniano
             {
                 components.Dispose();
             }
+            if( disposing && (outerBackground != null) )
+            {
+                outerBackground.Dispose();
+            }
             base.Dispose( disposing );
         }
 
@@ -146,7 +150,7 @@ namespace Omniano
         	this.ResumeLayout(false);
         }
         /// <summary>
-        /// Releases the full-screen overlay bitmap, which the designer Dispose does not touch.
+        /// Releases the full-screen overlay bitmap, as Dispose(bool) also does.
         /// </summary>
         void System.IDisposable.Dispose()
         {            

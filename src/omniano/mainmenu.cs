@@ -298,7 +298,7 @@ namespace omniano
         // class for dispose
         ~mainmenu()
         {
-            this.Dispose(true);		
+            this.Dispose(false);		
         }
         public void Dispose()
         {
@@ -312,6 +312,12 @@ namespace omniano
             if (isDisposing)
             {
                 this.resetAllObject();
+                if (iMain_bg != null) iMain_bg.Dispose();
+                for (int i = 0; i < iMain.Length; i++)
+                {
+                    if (iMain[i] != null) iMain[i].Dispose();
+                    if (iMain_p[i] != null) iMain_p[i].Dispose();
+                }
             }
             _alreadyDisposed = true;
         }

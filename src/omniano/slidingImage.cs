@@ -59,8 +59,7 @@ namespace omniano
                 Rectangle pRectangle, nRectangle, nZoomRectangle;
         }
         /// <summary>
-        /// These fields keep their values between calls and are not reset here. Once sliding_end is
-        /// true, a later call on the same instance draws nothing.
+        /// sliding_process resets these, so each call slides from the start.
         /// </summary>
         private int cur_x, cur_y;
         private bool sliding_end;
@@ -79,6 +78,9 @@ namespace omniano
             sp.nWidth = imageNext.Size.Width;
             sp.screenHeight = owner.Height;
             sp.screenWidth = owner.Width;
+            cur_x = 0;
+            cur_y = 0;
+            sliding_end = false;
             using (Graphics g = owner.CreateGraphics())
             {
                 // Each frame moves the old picture up by cur_y and draws the top cur_y rows of the
@@ -152,7 +154,7 @@ namespace omniano
                             cur_x += (int)Math.Round((decimal)Interval_pixel / 2, 0);
                             // The old picture shifts right by cur_x, and the rightmost cur_x
                             // columns of the new picture fill the left edge.
-                            sp.pRectangle = new Rectangle(0, 0, sp.pWidth - cur_x, sp.pHeight);
+                            sp.pRectangle = new Rectangle(0, topNavi, sp.pWidth - cur_x, sp.pHeight);
                             sp.nRectangle = new Rectangle(sp.nWidth - cur_x, topNavi, cur_x, sp.nHeight);
                             g.DrawImage(imagePrev, cur_x, 0, sp.pRectangle, GraphicsUnit.Pixel);
                             g.DrawImage(imageNext, 0, 0, sp.nRectangle, GraphicsUnit.Pixel);

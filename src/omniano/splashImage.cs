@@ -74,6 +74,7 @@ namespace omniano
                     ImageAttributes imageAttr = new ImageAttributes();
                     imageAttr.SetColorKey(System.Drawing.Color.Magenta, System.Drawing.Color.Magenta);
                     g.DrawImage(spImage, destRect, xSrcCoord, ySrcCoord, spImage.Width, (spImage.Height / 4), System.Drawing.GraphicsUnit.Pixel, imageAttr);
+                    imageAttr.Dispose();
                 }
             }
             catch (Exception e)
@@ -81,7 +82,7 @@ namespace omniano
                 evSet.debug_print("splash image error:" + e.Message);
             }
 
-            if (this.curAniPos < 4)
+            if (this.curAniPos < 3)
             {
                 this.curAniPos++;
             }

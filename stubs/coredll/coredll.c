@@ -1,6 +1,7 @@
 /* Stand-in for the phone's coredll.dll (Windows CE): only the functions the program calls, with
  * this machine's memory, an LED and vibrator that write their changes to standard output, the
- * motion sensor device "ACS1:" that switches on and off and reads 0 on each axis, an AlphaBlend
+ * motion sensor device "ACS1:" that switches on and off (writing the input byte it is handed; it
+ * needs an output buffer) and reads 0 on each axis, an AlphaBlend
  * that draws nothing (no renderer here) and a waveIn device that is not there (no microphone).
  * Mono passes the program's strings as UTF-8, so the file names arrive as char*. */
 #include <stdio.h>
@@ -81,8 +82,9 @@ int DeviceIoControl(void *h, uint32_t code, void *in, uint32_t inSize, void *out
     switch (code) {
     case 1102: /* IOCTL_ACS_ON */
     case 1103: /* IOCTL_ACS_OFF */
+        if (out == NULL || outSize < 4) return 0;
         acsOn = code == 1102;
-        printf("coredll: ACS1: %s\n", acsOn ? "on" : "off");
+        printf("coredll: ACS1: %s, input %d\n", acsOn ? "on" : "off", in != NULL && inSize > 0 ? *(uint8_t *)in : -1);
         fflush(stdout);
         break;
     case 1011: case 1012: case 1013: /* IOCTL_ACS_GET_X, _Y, _Z: the phone lies still */

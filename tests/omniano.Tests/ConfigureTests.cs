@@ -123,10 +123,11 @@ namespace omniano.Tests
                 // After the scroll the motion row's toggle sits at y 512.
                 int mark = app.Mark;
                 app.Tap(ToggleX, 532);
-                Assert.True(App.Wait(() => app.Since(mark).Contains("coredll: ACS1: on")), app.Since(mark));
+                // The driver is handed the test ID, 248, and an output buffer.
+                Assert.True(App.Wait(() => app.Since(mark).Contains("coredll: ACS1: on, input 248")), app.Since(mark));
                 Assert.Equal("1", app.Config("motion"));
                 app.Tap(ToggleX, 532);
-                Assert.True(App.Wait(() => app.Since(mark).Contains("coredll: ACS1: off")), app.Since(mark));
+                Assert.True(App.Wait(() => app.Since(mark).Contains("coredll: ACS1: off, input 248")), app.Since(mark));
             }
         }
 

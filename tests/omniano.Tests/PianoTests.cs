@@ -108,7 +108,7 @@ namespace omniano.Tests
 
                 // A quick swipe up: half an octave, C5 to F5.
                 mark = app.Mark;
-                app.XDo("mousemove " + NaviX + " 420 mousedown 1 mousemove " + NaviX + " 380 mouseup 1");
+                Swipe(app, 420, 380);
                 Assert.True(App.Wait(() => app.Since(mark).Contains("coredll: LED 2 state 1")), app.Since(mark));
                 Thread.Sleep(1000);
                 mark = app.Mark;
@@ -116,13 +116,51 @@ namespace omniano.Tests
                 Assert.True(app.WaitOutput(Played(57)), app.Since(mark));
 
                 // Down twice: F5 to C5 to F4.
-                app.XDo("mousemove " + NaviX + " 380 mousedown 1 mousemove " + NaviX + " 420 mouseup 1");
-                Thread.Sleep(1000);
-                app.XDo("mousemove " + NaviX + " 380 mousedown 1 mousemove " + NaviX + " 420 mouseup 1");
-                Thread.Sleep(1000);
+                Swipe(app, 380, 420);
+                Swipe(app, 380, 420);
                 mark = app.Mark;
                 app.Tap(KeyX, Bottom);
                 Assert.True(app.WaitOutput(Played(45)), app.Since(mark));
+            }
+        }
+
+        static void Swipe(App app, int fromY, int toY)
+        {
+            app.XDo("mousemove " + NaviX + " " + fromY + " mousedown 1 mousemove " + NaviX + " " + toY + " mouseup 1");
+            Thread.Sleep(1000);
+        }
+
+        [Fact]
+        public void At_either_end_of_the_keyboard_swipes_and_the_two_row_button_keep_the_keys_on_it()
+        {
+            using (App app = Piano("multic=0"))
+            {
+                // Octave 0 in the C layout has no half octave below it: the swipe down is refused.
+                app.Tap(NaviX, 575);
+                Swipe(app, 380, 420);
+                int mark = app.Mark;
+                app.Tap(KeyX, 50);
+                Assert.True(App.Wait(() => app.Since(mark).Contains(Played(4))), app.Since(mark));
+
+                // Octave 7, then two rows: they show octaves 6 and 7.
+                app.Tap(NaviX, 225);
+                Thread.Sleep(1000);
+                app.Tap(Row2X, RowY);
+                Assert.True(app.Shows(Row2X, RowY, "piano.mode_2row_p"));
+                mark = app.Mark;
+                app.Tap(400, Bottom);
+                app.Tap(200, Bottom);
+                Assert.True(App.Wait(() => app.Since(mark).Contains(Played(76))), app.Since(mark));
+                Assert.Contains(Played(64), app.Since(mark));
+
+                // Up to F6, whose second row is F7; F7 has no row above it: the next swipe up is refused.
+                Swipe(app, 420, 380);
+                Swipe(app, 420, 380);
+                mark = app.Mark;
+                app.Tap(400, Bottom);
+                app.Tap(200, Bottom);
+                Assert.True(App.Wait(() => app.Since(mark).Contains(Played(81))), app.Since(mark));
+                Assert.Contains(Played(69), app.Since(mark));
             }
         }
 

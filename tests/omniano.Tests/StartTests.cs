@@ -107,8 +107,8 @@ namespace omniano.Tests
                     {
                         // The message box's title names the size it found.
                         Assert.True(App.Wait(() => { app.XDo("search --name 640x640"); return WindowFound(app, "640x640"); }, 30000), app.Output);
-                        app.XDo("key Return");
-                        Assert.True(app.WaitExit());
+                        // Return again until it ends: a key sent before the box has the focus is lost.
+                        Assert.True(App.Wait(() => { app.XDo("key Return"); return app.WaitExit(1000); }));
                     }
                 }
                 finally

@@ -81,7 +81,8 @@ namespace omniano
             cur_x = 0;
             cur_y = 0;
             sliding_end = false;
-            using (Graphics g = owner.CreateGraphics())
+            // Every frame has a Graphics of its own: only disposing one sends what it drew to the
+            // screen at once.
             {
                 // Each frame moves the old picture up by cur_y and draws the top cur_y rows of the
                 // new one at the bottom. Example with height 320 and step 25: after 4 frames, old
@@ -90,6 +91,7 @@ namespace omniano
                 {
                     cur_x = topNavi;
                     while (!sliding_end)
+                    using (Graphics g = owner.CreateGraphics())
                     {
                         if (cur_y < sp.screenHeight)
                         {
@@ -108,6 +110,7 @@ namespace omniano
                 {
                     cur_x = topNavi;
                     while (!sliding_end)
+                    using (Graphics g = owner.CreateGraphics())
                     {
                         if (cur_y < sp.screenHeight)
                         {
@@ -128,6 +131,7 @@ namespace omniano
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
+                    using (Graphics g = owner.CreateGraphics())
                     {
                         if (cur_x < sp.screenWidth)
                         {
@@ -148,6 +152,7 @@ namespace omniano
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
+                    using (Graphics g = owner.CreateGraphics())
                     {
                         if (cur_x < sp.screenWidth)
                         {
@@ -168,6 +173,7 @@ namespace omniano
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
+                    using (Graphics g = owner.CreateGraphics())
                     {
                         if (cur_x < sp.screenWidth)
                         {
@@ -189,6 +195,7 @@ namespace omniano
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
+                    using (Graphics g = owner.CreateGraphics())
                     {
                         if (cur_x < sp.screenWidth)
                         {
@@ -208,6 +215,7 @@ namespace omniano
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
+                    using (Graphics g = owner.CreateGraphics())
                     {
                         if (cur_x < sp.screenWidth)
                         {
@@ -226,6 +234,7 @@ namespace omniano
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
+                    using (Graphics g = owner.CreateGraphics())
                     {
                         if (cur_x < sp.screenWidth)
                         {

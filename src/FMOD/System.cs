@@ -32,10 +32,6 @@ namespace FMOD
 			FSOUND_Close();
 		}
 
-		/* ========================================================================================
-		   EXISTING FMOD FUNCTION WRAPPERS
-		   ======================================================================================== */
-		
 		public static IntPtr GetFileHandle(string filename)
 		{
 	        // The name is encoded in the default ANSI code page and null-terminated for the native

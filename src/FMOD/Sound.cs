@@ -68,7 +68,7 @@ namespace FMOD
 			// return IntPtr --------> sample pointer
 			public static IntPtr Load(Int32 iIndex, String szFileName, UInt32 uiFlags)
 			{
-				// The file name is turned into a handle by hssNET first, so the engine is always
+				// The file name is turned into a handle by FMOD.System first, so the engine is always
 				// given a handle, never the path.
 				IntPtr pHandle = FMOD.System.GetFileHandle(szFileName);
 				return FSOUND_Sample_Load(iIndex, pHandle, uiFlags, 0, 0);
@@ -340,7 +340,7 @@ namespace FMOD
 		// return IntPtr ---> music pointer
 		public static IntPtr Load(String szFileName)
 		{
-			// Same handle step as Sample.Load: the engine receives a hssNET file handle.
+			// Same handle step as Sample.Load: the engine receives a file handle from FMOD.System.
 			IntPtr pHandle = FMOD.System.GetFileHandle(szFileName);
 			return FMUSIC_LoadSong(pHandle);
 		}

@@ -292,7 +292,7 @@ using omniano;
             ImageAttributes imgAttr = new ImageAttributes();
             imgAttr.SetColorKey(Color.Magenta, Color.Magenta);
 
-            gx.DrawImage((Image)this.image, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
+            gx.DrawImage(this.image, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
         }
         public void Paint(Graphics gx)
         {
@@ -306,20 +306,20 @@ using omniano;
             {
                 if (this.toggled == false || this.imageDown == null)
                 {
-                    gx.DrawImage((Image)this.image, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
+                    gx.DrawImage(this.image, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
                 }
                 else if (this.toggled == true)
                 {
-                    gx.DrawImage((Image)this.imageDown, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
+                    gx.DrawImage(this.imageDown, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
                 }
             }
             else if (!pushed || imageDown == null)
             {
-                gx.DrawImage((Image)this.image, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
+                gx.DrawImage(this.image, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
             }
             else
             {
-                gx.DrawImage((Image)this.imageDown, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
+                gx.DrawImage(this.imageDown, clientArea, 0, 0, clientArea.Width, clientArea.Height, GraphicsUnit.Pixel, imgAttr);
             }
 
             imgAttr = null;
@@ -866,12 +866,12 @@ using omniano;
                 if (!pushed || imageDown == null)
                 {
                     if (image != null)
-                        gx.DrawImage((Image)this.image, clientArea, 0, 0, image.Size.Width, image.Size.Height, GraphicsUnit.Pixel, imgAttr);
+                        gx.DrawImage(this.image, clientArea, 0, 0, image.Size.Width, image.Size.Height, GraphicsUnit.Pixel, imgAttr);
                 }
                 else
                 {
                     if (imageDown != null)
-                        gx.DrawImage((Image)this.imageDown, clientArea, 0, 0, image.Size.Width, image.Size.Height, GraphicsUnit.Pixel, imgAttr);
+                        gx.DrawImage(this.imageDown, clientArea, 0, 0, image.Size.Width, image.Size.Height, GraphicsUnit.Pixel, imgAttr);
                 }
             }
             catch (Exception er)

@@ -197,7 +197,7 @@ namespace omniano
 			// margin_top. For example, with a screen height of 320 and a 40 px title bar,
 			// scrolling up two steps of 4 makes curMaxYpos 328 and moves the list to start at y
 			// 32.
-			if(curMaxYpos == 0) curMaxYpos = (int) evSet.env_sHeight - margin_top;
+			if(curMaxYpos == 0) curMaxYpos = evSet.env_sHeight - margin_top;
 			//-----------------옵션 목록을 가장 먼저그려서 그려진 영역의 사이즈를 구함.
 			gxBuffer.Clear(Color.Blue);
 			// The screen pass draws the list at the current scroll offset and returns the y just
@@ -251,7 +251,7 @@ namespace omniano
 			ImageAttributes ia = new ImageAttributes();
 			ia.SetColorKey(Color.Magenta, Color.Magenta);
 			Rectangle rect = new Rectangle(
-					((int)evSet.env_sWidth/2 - cImg_top.Width/2),
+					(evSet.env_sWidth/2 - cImg_top.Width/2),
 					0,
 					cImg_top.Width,
 					cImg_top.Height); // 줄 기준으로 y 좌표를 그림,

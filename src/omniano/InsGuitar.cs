@@ -554,7 +554,7 @@ namespace omniano
             {
                 // The text is rotated 90 degrees and runs upward from its origin, so it starts 4
                 // px above the bottom of each nav button.
-                gxBuffer.DrawString("C" + (i + 1).ToString(), psfront, brush_size, (float)naviBtnR[i].getClientArea.X, (float)((naviBtnR[i].getClientArea.Y+naviBtnR[i].getClientArea.Height)-4), new StringFormat(StringFormatFlags.NoWrap|StringFormatFlags.NoClip));
+                gxBuffer.DrawString("C" + (i + 1).ToString(), psfront, brush_size, naviBtnR[i].getClientArea.X, (naviBtnR[i].getClientArea.Y+naviBtnR[i].getClientArea.Height)-4, new StringFormat(StringFormatFlags.NoWrap|StringFormatFlags.NoClip));
             }
             fontSolfa.Dispose();
             brush_size.Dispose();
@@ -569,7 +569,7 @@ namespace omniano
 
             //하단 화살표 코드
             arrowRightBtn = new InsControl(owner,
-                                    new Point((int)(evSet.env_TopBar / 2 - (arrow_right.Size.Width / 2)), 10 + arrow_right2.Size.Height + 10),
+                                    new Point(evSet.env_TopBar / 2 - (arrow_right.Size.Width / 2), 10 + arrow_right2.Size.Height + 10),
                                                                               "",
                                                                               999,
                                                                               speaker,
@@ -588,7 +588,7 @@ namespace omniano
             
             //상단 화살표 코드
             arrowRightBtn2 = new InsControl(owner,
-                                    new Point((int)(evSet.env_TopBar / 2 - (arrow_right2.Size.Width / 2)), 10),
+                                    new Point(evSet.env_TopBar / 2 - (arrow_right2.Size.Width / 2), 10),
                                     "", // SWITCH
                                     999,
                                     speaker,
@@ -633,7 +633,7 @@ namespace omniano
             {
                 naviBtnR[i] = new InsControl(owner,
                                                     new Point(60,
-                                                              (int)(naviArea.Y + naviArea.Height - ((i + 1) * dbl))),
+                                                              naviArea.Y + naviArea.Height - ((i + 1) * dbl)),
                                                               "", // SWITCH
                                                               999,
                                                               speaker,

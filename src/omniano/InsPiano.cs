@@ -491,7 +491,7 @@ namespace omniano
 					if (evSet.initializedLevel[2] < 2)
 					{
 						wBtnKey[i] = new InsControlPiano(owner, new Point(kbXpos, kbXpos2),
-						curKey.ToString(), (int)curKey, speaker, uCfg,evSet,chordSizeGap,evSet.DamperON);
+						curKey.ToString(), curKey, speaker, uCfg,evSet,chordSizeGap,evSet.DamperON);
 					}
 					else
 					{
@@ -510,7 +510,7 @@ namespace omniano
 					if (evSet.initializedLevel[2] < 2)
 					{
 						wBtnKey[i] = new InsControlPiano(owner, new Point(evSet.env_sWidth - (int)(whiteNormal.Width * baseRate) - (chordSizeGap/2), kbXpos2),
-								curKey.ToString(), (int)curKey, speaker, uCfg, evSet, chordSizeGap, evSet.DamperON);
+								curKey.ToString(), curKey, speaker, uCfg, evSet, chordSizeGap, evSet.DamperON);
 					}
 					else
 					{
@@ -557,12 +557,12 @@ namespace omniano
 					if (evSet.initializedLevel[2] < 2)
 					{
 						wBtnKey2[i] = new InsControlPiano(owner, new Point(kbXpos, kbXpos2),
-							curKey.ToString(), (int)curKey, speaker, uCfg, evSet, chordSizeGap, evSet.DamperON);
+							curKey.ToString(), curKey, speaker, uCfg, evSet, chordSizeGap, evSet.DamperON);
 					}
 					else if (wBtnKey2[i] == null)
 					{
 						wBtnKey2[i] = new InsControlPiano(owner, new Point(kbXpos, kbXpos2),
-							curKey.ToString(), (int)curKey, speaker, uCfg, evSet, chordSizeGap, evSet.DamperON);
+							curKey.ToString(), curKey, speaker, uCfg, evSet, chordSizeGap, evSet.DamperON);
 					}
 					else
 					{
@@ -743,7 +743,7 @@ namespace omniano
 			// a LOGFONT, a negative height asks for the character height rather than the cell
 			// height.
 			lf.Height = (int)((fontSize * gx.DpiY) / dpiY);
-			lf.Escapement = (int)angleInDegrees * 10;		// angle in tenth of degrees
+			lf.Escapement = angleInDegrees * 10;		// angle in tenth of degrees
 			lf.Orientation = lf.Escapement;					// normal writing direction
 			lf.FaceName = fontname;
 			lf.Weight = LogFontWeight.Bold;
@@ -805,7 +805,7 @@ namespace omniano
 			Font pFont;
 			if (evSet.env_deviceName == "SCH-M490" || evSet.env_deviceName == "SCH-M495")
 			{
-				pFont = new Font("삼성 고딕체", (int)20, FontStyle.Bold);
+				pFont = new Font("삼성 고딕체", 20, FontStyle.Bold);
 			}
 			else
 			{

@@ -118,8 +118,8 @@ namespace omniano
             StringBuilder sb = new StringBuilder();
             // Bytes are divided by 1024 twice to get megabytes, then rounded to one decimal. For
             // example, 13107200 bytes gives "12.5Mb".
-            sb.Append("Total: " + Math.Round((decimal)myMemStatus.dwTotalPhys / (decimal)1024 / (decimal)1024, 1).ToString() + "Mb/");
-            sb.Append("Avail: " + Math.Round((decimal)myMemStatus.dwAvailPhys / (decimal)1024 / (decimal)1024, 1).ToString() + "Mb");
+            sb.Append("Total: " + Math.Round((decimal)myMemStatus.dwTotalPhys / 1024 / 1024, 1).ToString() + "Mb/");
+            sb.Append("Avail: " + Math.Round((decimal)myMemStatus.dwAvailPhys / 1024 / 1024, 1).ToString() + "Mb");
         }
 
         public void checkFreeMemory()

@@ -171,13 +171,13 @@ namespace omniano
 					if(evSet.initializedLevel[0] < 2)
 					{
 						btnMain[i] = new InsControl(owner, 
-													new System.Drawing.Point((int)xPosBtn[i], (int)yPosBtn[i]), 
+													new System.Drawing.Point(xPosBtn[i], yPosBtn[i]), 
 													"", 999, null,
 													uCfg, evSet);
 					}
 					else
 					{
-						btnMain[i].reDraw(new System.Drawing.Point((int)xPosBtn[i], (int)yPosBtn[i]));
+						btnMain[i].reDraw(new System.Drawing.Point(xPosBtn[i], yPosBtn[i]));
 					}
 					// These are reassigned on every draw so a change in resolution rate reaches
 					// existing buttons.

@@ -87,7 +87,7 @@ namespace omniano
                 // Each frame moves the old picture up by cur_y and draws the top cur_y rows of the
                 // new one at the bottom. Example with height 320 and step 25: after 4 frames, old
                 // rows from 100 down sit at the top and new rows 0 to 99 start at y 220.
-                if (cur_method == (int)Constomniano.SLIDING_TOTOP)
+                if (cur_method == Constomniano.SLIDING_TOTOP)
                 {
                     cur_x = topNavi;
                     while (!sliding_end)
@@ -106,7 +106,7 @@ namespace omniano
                             sliding_end = true;
                     }
                 }
-                else if (cur_method == (int)Constomniano.SLIDING_TOBOTTOM)
+                else if (cur_method == Constomniano.SLIDING_TOBOTTOM)
                 {
                     cur_x = topNavi;
                     while (!sliding_end)
@@ -127,7 +127,7 @@ namespace omniano
                             sliding_end = true;
                     }
                 }
-                else if (cur_method == (int)Constomniano.SLIDING_TOLEFT)
+                else if (cur_method == Constomniano.SLIDING_TOLEFT)
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
@@ -148,7 +148,7 @@ namespace omniano
                             sliding_end = true;
                     }
                 }
-                else if (cur_method == (int)Constomniano.SLIDING_TORIGHT)
+                else if (cur_method == Constomniano.SLIDING_TORIGHT)
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
@@ -169,7 +169,7 @@ namespace omniano
                             sliding_end = true;
                     }
                 }
-                else if (cur_method == (int)Constomniano.SLIDING_GROW_LB) //sliding_grow_left_bottom
+                else if (cur_method == Constomniano.SLIDING_GROW_LB) //sliding_grow_left_bottom
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
@@ -191,7 +191,7 @@ namespace omniano
                             sliding_end = true;
                     }
                 }
-                else if (cur_method == (int)Constomniano.SLIDING_GROW_RB) //sliding_grow_right_bottom
+                else if (cur_method == Constomniano.SLIDING_GROW_RB) //sliding_grow_right_bottom
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
@@ -211,7 +211,7 @@ namespace omniano
                             sliding_end = true;
                     }
                 }
-                else if (cur_method == (int)Constomniano.SLIDING_GROW_LT) //sliding_grow_left_top
+                else if (cur_method == Constomniano.SLIDING_GROW_LT) //sliding_grow_left_top
                 {
                     cur_y = topNavi;
                     while (!sliding_end)
@@ -230,7 +230,7 @@ namespace omniano
                             sliding_end = true;
                     }
                 }
-                else if (cur_method == (int)Constomniano.SLIDING_GROW_RT) //sliding_grow_right_top
+                else if (cur_method == Constomniano.SLIDING_GROW_RT) //sliding_grow_right_top
                 {
                     cur_y = topNavi;
                     while (!sliding_end)

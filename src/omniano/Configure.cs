@@ -261,8 +261,7 @@ namespace omniano
 			
 
 			// Bottom
-			Size rectSize = cImg_top.Size;
-			int y = rectSize.Height/2-cImg_done.Size.Height/2;
+			int y = cImg_top.Size.Height/2-cImg_done.Size.Height/2;
 			// The done button is created on the first draw only and is centred vertically in the
 			// title bar.
 			if(evSet.initializedLevel[1] < 2) btnDone = new ConfigControl(owner, new Point(evSet.env_sWidth-cImg_done.Width-20,y), uCfg, evSet);
@@ -366,9 +365,8 @@ namespace omniano
 			drawBrush_white = new SolidBrush(Color.White);
 			for(int gpI = 0;gpI < groupList.Count; gpI++) {
 				XmlAttributeCollection groupAttr = groupList[gpI].Attributes;
-				Size owSize = owner.Size;
 				rect = new Rectangle(
-					owSize.Width/2 - cImg_top.Width/2,
+					owner.Width/2 - cImg_top.Width/2,
 					y,
 					cImg_top.Width,
 					cImg_top.Height); // 줄 기준으로 y 좌표를 그림,
@@ -414,26 +412,23 @@ namespace omniano
 							// TITLE, VALUE, TYPE and OPTIONLIST are all known by then. A row whose
 							// title is empty still takes height but gets no itemIndex, so control
 							// slots count titled rows, not ITEM elements.
-							Size owSize2 = owner.Size;
 							// The bar image depends on the row's position in the group: first,
 							// last or middle. A one-item group gets the top image.
 							if(itI == 0) { //최상단그룹
-								rect = new Rectangle(owSize2.Width/2 - cImg_bar_top.Width/2, y,
+								rect = new Rectangle(owner.Width/2 - cImg_bar_top.Width/2, y,
 									cImg_bar_top.Width,	cImg_bar_top.Height);
 								
 								gx.DrawImage(cImg_bar_top, rect, 0, 0,	cImg_bar_top.Size.Width,
 									cImg_bar_top.Size.Height, GraphicsUnit.Pixel, ia); //배경투명화처리
 
 							} else if(itI == groupList[gpI].ChildNodes.Count -1) { //최하단그룹
-								Size owSize3 = owner.Size;
-								rect = new Rectangle(owSize3.Width/2 - cImg_bar_bottom.Width/2, y,
+								rect = new Rectangle(owner.Width/2 - cImg_bar_bottom.Width/2, y,
 									cImg_bar_bottom.Width,	cImg_bar_bottom.Height);
 								
 								gx.DrawImage(cImg_bar_bottom, rect, 0, 0,	cImg_bar_bottom.Size.Width,
 									cImg_bar_bottom.Size.Height, GraphicsUnit.Pixel, ia); //배경투명화처리
 							} else {
-								Size owSize4 = owner.Size;
-								rect = new Rectangle(owSize4.Width/2 - cImg_bar_mid.Width/2, y,
+								rect = new Rectangle(owner.Width/2 - cImg_bar_mid.Width/2, y,
 									cImg_bar_mid.Width,	cImg_bar_mid.Height);
 								
 								gx.DrawImage(cImg_bar_mid, rect, 0, 0,	cImg_bar_mid.Size.Width,

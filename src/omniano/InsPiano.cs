@@ -370,7 +370,6 @@ namespace omniano
 			eArrWKey[5] = new int[] { 52, 54, 56, 57, 59, 61, 63, 64 };
 			eArrWKey[6] = new int[] { 64, 66, 68, 69, 71, 73, 75, 76 };
 			eArrWKey[7] = new int[] { 76, 78, 80, 81, 83, 85, 87, 88 };
-			int[][] arrWKEy = eArrWKey;
 
 			int[][] eArrBKey = new int[8][];
 			eArrBKey[0] = new int[] { 0, 0, 0, 0, 0, 2 };
@@ -381,8 +380,6 @@ namespace omniano
 			eArrBKey[5] = new int[] { 53, 55, 58, 60, 62, 65 };
 			eArrBKey[6] = new int[] { 65, 67, 70, 72, 74, 77 };
 			eArrBKey[7] = new int[] { 77, 79, 82, 84, 86, 0 };
-
-			int[][] arrBKey = eArrBKey;
 
 			// The F layout tables start five key numbers above the C tables. For example, row 4
 			// starts at 45 instead of 40.
@@ -395,7 +392,6 @@ namespace omniano
 			arrWKEy2[5] = new int[] { 57, 59, 61, 63, 64, 66, 68, 69 };
 			arrWKEy2[6] = new int[] { 69, 71, 73, 75, 76, 78, 80, 81 };
 			arrWKEy2[7] = new int[] { 81, 83, 85, 87, 88, 0, 0, 0 };
-			int[][] arrWKey2 = arrWKEy2;
 
 			int[][] arrBKEy2 = new int[8][];
 			arrBKEy2[0] = new int[] { 0, 0, 2, 5, 7, 10 };
@@ -406,7 +402,6 @@ namespace omniano
 			arrBKEy2[5] = new int[] { 58, 60, 62, 65, 67, 70 };
 			arrBKEy2[6] = new int[] { 70, 72, 74, 77, 79, 82 };
 			arrBKEy2[7] = new int[] { 82, 84, 86, 0, 0, 0 };
-			int[][] arrBKey2 = arrBKEy2;
 
 			int[][] wKeySoundInfo = null;
 			int[][] bKeySoundInfo = null;
@@ -417,8 +412,8 @@ namespace omniano
 				{
 					setLedStatus(0); //C
 				}
-				wKeySoundInfo = arrWKEy;
-				bKeySoundInfo = arrBKey;
+				wKeySoundInfo = eArrWKey;
+				bKeySoundInfo = eArrBKey;
 			}
 			else
 			{
@@ -426,8 +421,8 @@ namespace omniano
 				{
 					setLedStatus(2); //F
 				}
-				wKeySoundInfo = arrWKey2;
-				bKeySoundInfo = arrBKey2;
+				wKeySoundInfo = arrWKEy2;
+				bKeySoundInfo = arrBKEy2;
 			}
 			setBlackYPos();	//black키 높이 재조정
 

@@ -855,7 +855,7 @@ namespace omniano
 			margin_top = 0;
 			yPositionOffset = 0;
 			resetAllObject();
-			evSet.PAINTMODE = 0;
+			evSet.PAINTMODE = Constomniano.PAINTMODE_MAINMENU;
 			this.initXML();
 			uCfg.getAllValue();
 			owner.Invalidate();

@@ -343,7 +343,7 @@ namespace omniano
 
         private void messgeWindow(String message, String message2)
         {
-            evSet.PAINTMODE = 7;   /// 공용 메시지 창
+            evSet.PAINTMODE = Constomniano.PAINTMODE_MSG;   /// 공용 메시지 창
             // The text is stored in evSet. The repaint started by Invalidate is what shows it.
             evSet.message1 = message;
             evSet.message2 = message2;
@@ -510,11 +510,11 @@ namespace omniano
             int index = 999;
             switch (str)
             {
-                case "POP": index = 0; break;
-                case "ROCK": index = 1; break;
-                case "JAZZ": index = 2; break;            
-                case "HIPHOP": index = 3; break;
-                case "TECHNO": index = 4; break;
+                case "POP": index = Constomniano.DRUM_MODE_POP; break;
+                case "ROCK": index = Constomniano.DRUM_MODE_ROCK; break;
+                case "JAZZ": index = Constomniano.DRUM_MODE_JAZZ; break;            
+                case "HIPHOP": index = Constomniano.DRUM_MODE_HIPHOP; break;
+                case "TECHNO": index = Constomniano.DRUM_MODE_TECHNO; break;
             }
             return index;
         }
@@ -525,11 +525,11 @@ namespace omniano
             string str = "";
             switch (index)
             {
-                case 0: str = "POP"; break;
-                case 1: str = "ROCK"; break;
-                case 2: str = "JAZZ"; break;
-                case 3: str = "HIPHOP"; break;
-                case 4: str = "TECHNO"; break;
+                case Constomniano.DRUM_MODE_POP: str = "POP"; break;
+                case Constomniano.DRUM_MODE_ROCK: str = "ROCK"; break;
+                case Constomniano.DRUM_MODE_JAZZ: str = "JAZZ"; break;
+                case Constomniano.DRUM_MODE_HIPHOP: str = "HIPHOP"; break;
+                case Constomniano.DRUM_MODE_TECHNO: str = "TECHNO"; break;
             }
             return str;
         }

@@ -114,11 +114,11 @@ namespace omniano
 				//EFSelect프라퍼티의 1 줄모드 2줄모드 설정값에 따른 PianoRowMode값 지정.
 				if (uCfg.cfg_row_mode == "1")
 				{
-					evSet.PianoRowMode = 1;
+					evSet.PianoRowMode = Constomniano.PIANO_2ROW;
 				}
 				else
 				{
-					evSet.PianoRowMode = 0;
+					evSet.PianoRowMode = Constomniano.PIANO_1ROW;
 				}
 			}
 			//Piano에서 나비게이션 세팅부분
@@ -429,7 +429,7 @@ namespace omniano
 			// PianoRowMode가 0이면 한줄 피아노로 대기
 			// PianoRowMode가 1이면 두줄 피아노로 대기
 			double baseRate;
-			if (evSet.PianoRowMode == 1)
+			if (evSet.PianoRowMode == Constomniano.PIANO_2ROW)
 			{
 				// Two-row mode draws keys at half width so both rows fit across the screen.
 				baseRate = 0.5;
@@ -454,7 +454,7 @@ namespace omniano
 				// white-key height per key.
 				curKey = wKeySoundInfo[curPos][(wBtnKey.Length - i -1)];
 				#region [ (하얀 더미를 그림)
-				if (evSet.PianoRowMode == 1)
+				if (evSet.PianoRowMode == Constomniano.PIANO_2ROW)
 				{ //2줄모드일땐 우측에 더미를 그려줌
 					gxBuffer.DrawImage(whiteDumm,
 						new Rectangle(evSet.env_sWidth - (int)(whiteDumm.Width * baseRate) - (chordSizeGap / 2), kbXpos2,
@@ -525,7 +525,7 @@ namespace omniano
 				#endregion
 			}
 
-			if (evSet.PianoRowMode == 1)
+			if (evSet.PianoRowMode == Constomniano.PIANO_2ROW)
 			{
 				//두줄 피아노일경우 아래줄까지 계산
 				kbXpos2 = 0;
@@ -585,7 +585,7 @@ namespace omniano
 			for (int i = 0; i < bBtnKey.Length; i++)
 			{
 				curKey = bKeySoundInfo[curPos][(bBtnKey.Length -i - 1)];
-				if (evSet.PianoRowMode == 1)
+				if (evSet.PianoRowMode == Constomniano.PIANO_2ROW)
 				{
 					if (uCfg.cfg_multic == "1")
 					{
@@ -627,7 +627,7 @@ namespace omniano
 				bBtnKey[i].SoundFile = curKey.ToString();
 				bBtnKey[i].Paint(gxBuffer);
 			}
-			if (evSet.PianoRowMode == 1)
+			if (evSet.PianoRowMode == Constomniano.PIANO_2ROW)
 			{
 				//두줄 피아노일경우 아래줄까지 계산
 				for (int i = 0; i < bBtnKey.Length; i++)
@@ -812,7 +812,7 @@ namespace omniano
 			int nPia22 = evSet.rWidth(200);
 			int nPia23 = evSet.rWidth(140);
 			int nPia24 = evSet.rWidth(300);
-			if (evSet.PianoRowMode == 0)
+			if (evSet.PianoRowMode == Constomniano.PIANO_1ROW)
 			{
 				// The label is the layout letter plus the position, e.g. "F3".
 				gxBuffer.DrawString(evSet.Pianocode + curKeyCode.ToString(), pFont, sbBlack, nPia22, evSet.env_sHeight - nPia21 - 5);
@@ -866,7 +866,7 @@ namespace omniano
 			}
 			mode1RowBtn.Env_resRateX = 1;
 			mode1RowBtn.Env_resRateY = 1;
-			if (evSet.PianoRowMode == 0)
+			if (evSet.PianoRowMode == Constomniano.PIANO_1ROW)
 			{
 				//0번(그대로)는 한줄 1번(2배로늘림)은 두줄
 				mode1RowBtn.Image = mode_1row_pressed;
@@ -894,7 +894,7 @@ namespace omniano
 
 			mode2RowBtn.Env_resRateX = 1;
 			mode2RowBtn.Env_resRateY = 1;
-			if (evSet.PianoRowMode == 1)
+			if (evSet.PianoRowMode == Constomniano.PIANO_2ROW)
 			{
 				mode2RowBtn.Image = mode_2row_pressed;
 			}
@@ -940,7 +940,7 @@ namespace omniano
 			Rectangle bl = naviBtnR[curPos].getClientArea;
 			Rectangle blut = new Rectangle(bl.X, naviBtnR[curPos].getClientArea.Y, naviBtnR[curPos].getClientArea.Width, naviBtnR[curPos].getClientArea.Height);
 
-			if (evSet.PianoRowMode == 0)
+			if (evSet.PianoRowMode == Constomniano.PIANO_1ROW)
 			{
 				alpha.DrawAlpha(gxBuffer, naviBtn, (byte)Math.Round(152.4, 0), blut.X, blut.Y, naviBtn.Size.Width, naviBtn.Size.Height, 0, 0, naviBtn.Size.Width, naviBtn.Size.Height);
 			}
@@ -1049,7 +1049,7 @@ namespace omniano
 		private void row_two_mode()
 		{
 			evSet.debug_print("두줄모드 시작");
-			evSet.PianoRowMode = 1;
+			evSet.PianoRowMode = Constomniano.PIANO_2ROW;
 			// The second row reads curPos + 1, so the top position 7 moves down to 6.
 			if (curPos == 7) curPos = 6;
 			resetAllObject();
@@ -1059,7 +1059,7 @@ namespace omniano
 
 		private void row_one_mode()
 		{
-			evSet.PianoRowMode = 0;
+			evSet.PianoRowMode = Constomniano.PIANO_1ROW;
 			resetAllObject();
 			evSet.SlidingOFF = 1;
 			owner.Invalidate();
@@ -1069,7 +1069,7 @@ namespace omniano
 		{
 			// Two-row mode uses rows curPos and curPos + 1, and the key tables only have rows 0 to
 			// 7. Refusing position 7 here keeps curPos + 1 in range.
-			if ((evSet.PianoRowMode == 1) && (sCurPos == 7))//두줄피아노에서 -나치일때 두줄을 다못짚으므로 무시
+			if ((evSet.PianoRowMode == Constomniano.PIANO_2ROW) && (sCurPos == 7))//두줄피아노에서 -나치일때 두줄을 다못짚으므로 무시
 			{
 				return;
 			}

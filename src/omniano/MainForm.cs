@@ -106,7 +106,7 @@ namespace omniano
 		/// </summary>
 		void messgeWindow (string message1, string message2)
 		{
-			evSet.PAINTMODE = 7;
+			evSet.PAINTMODE = Constomniano.PAINTMODE_MSG;
 			evSet.message1 = message1;
 			evSet.message2 = message2;
 		}
@@ -248,7 +248,7 @@ namespace omniano
 		// 계산된 이미지를 실제 화면으로 출력하여 줌
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			int idx = 0;
+			int idx = Constomniano.SLIDING_TOTOP;
 			// Mode setup and the slide run only when PAINTMODE differs from PAINTMODE_PREV.
 			// Otherwise the prepared buffer is just copied to the screen.
 			if (evSet.PAINTMODE_PREV != evSet.PAINTMODE)
@@ -261,36 +261,36 @@ namespace omniano
 				}
 				switch (evSet.PAINTMODE)
 				{
-					case 0:
+					case Constomniano.PAINTMODE_MAINMENU:
 						clearTopMainTab();
 						set_mainmenumode();
-						idx = 0;
+						idx = Constomniano.SLIDING_TOTOP;
 						break;
-					case 2:
+					case Constomniano.PAINTMODE_INSPIANO:
 						set_pianomode(true);
 						drawTopMainTab();
-						idx = 4;
+						idx = Constomniano.SLIDING_GROW_LB;
 						break;
-					case 5:
+					case Constomniano.PAINTMODE_INSDRUM:
 						set_drummode();
 						drawTopMainTab();
-						idx = 6;
+						idx = Constomniano.SLIDING_GROW_LT;
 						break;
-					case 3:
+					case Constomniano.PAINTMODE_INSFLUTE:
 						set_flutemode(true);
 						drawTopMainTab();
-						idx = 1;
+						idx = Constomniano.SLIDING_TOBOTTOM;
 						break;
-					case 1:
+					case Constomniano.PAINTMODE_CONFIG:
 						set_optionsmode();
-						idx = 1;
+						idx = Constomniano.SLIDING_TOBOTTOM;
 						break;
-					case 6:
+					case Constomniano.PAINTMODE_INFO:
 						set_infomode();
-						idx = 1;
+						idx = Constomniano.SLIDING_TOBOTTOM;
 						break;
-					case 7:
-						idx = 0;
+					case Constomniano.PAINTMODE_MSG:
+						idx = Constomniano.SLIDING_TOTOP;
 						setMessage();
 						break;
 				}
@@ -381,14 +381,14 @@ namespace omniano
 							switch (i)
 							{
 								case 0 :
-									evSet.PAINTMODE = 0;
+									evSet.PAINTMODE = Constomniano.PAINTMODE_MAINMENU;
 									if (cf        != null) {cf.resetAllObject();}
 									if (ipiano    != null) {ipiano.resetAllObject();}
 									if (iflute    != null) {iflute.resetAllObject();}
 									if (idrum     != null) {idrum.resetAllObject();}
 									break;
 								case 1 :
-									evSet.PAINTMODE = 2;
+									evSet.PAINTMODE = Constomniano.PAINTMODE_INSPIANO;
 									if (cf        != null) {cf.resetAllObject();}
 									if (iflute    != null) {iflute.resetAllObject();}
 									if (idrum     != null) {idrum.resetAllObject();}
@@ -401,7 +401,7 @@ namespace omniano
 									messgeWindow ("Sorry, You can play this on next release! ", " rah-rah to me please on site(http://music-site.example)");
 									break;
 								case 4 :
-									evSet.PAINTMODE = 5;
+									evSet.PAINTMODE = Constomniano.PAINTMODE_INSDRUM;
 									if (cf        != null) {cf.resetAllObject();}
 									if (iflute    != null) {iflute.resetAllObject();}
 									if (ipiano    != null) {ipiano.resetAllObject();}
@@ -419,19 +419,19 @@ namespace omniano
 			{
 				motion_check();
 			}
-			if (evSet.PAINTMODE == 2)
+			if (evSet.PAINTMODE == Constomniano.PAINTMODE_INSPIANO)
 			{
 				ipiano.timerCheckButton(sender, e);
 			}
-			if (evSet.PAINTMODE == 3)
+			if (evSet.PAINTMODE == Constomniano.PAINTMODE_INSFLUTE)
 			{
 				iflute.timerCheckButton(sender, e);
 			}
-			if (evSet.PAINTMODE == 5)
+			if (evSet.PAINTMODE == Constomniano.PAINTMODE_INSDRUM)
 			{
 				idrum.timerCheckButton(sender, e);
 			}
-			if (evSet.PAINTMODE == 0)
+			if (evSet.PAINTMODE == Constomniano.PAINTMODE_MAINMENU)
 			{
 				mMenu.timerCheckButton(sender, e);
 			}

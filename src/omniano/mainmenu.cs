@@ -206,21 +206,21 @@ namespace omniano
 						{
 							switch(i)
 							{
-								case 0:
+								case Constomniano.MAIN_BTN_INFO:
 										// PAINTMODE picks the screen the owner paints next, and
 										// Invalidate triggers that repaint.
-										evSet.PAINTMODE = 6;
+										evSet.PAINTMODE = Constomniano.PAINTMODE_INFO;
 										// Reset before leaving, so the LEDs go off and the button
 										// state is cleared.
 										this.resetAllObject();
 										owner.Invalidate();
 										break;
-								case 1:
-										evSet.PAINTMODE = 1;
+								case Constomniano.MAIN_BTN_PREFERENCES:
+										evSet.PAINTMODE = Constomniano.PAINTMODE_CONFIG;
 										this.resetAllObject();
 										owner.Invalidate();
 										break;
-								case 2:
+								case Constomniano.MAIN_BTN_EXIT:
 										this.resetAllObject();
 										// Reset runs before the owner is closed, while it still
 										// exists. Closing raises its Closed event, which restores the
@@ -228,24 +228,24 @@ namespace omniano
 										owner.Close();
 										Application.Exit();
 										break;
-								case 3:
+								case Constomniano.MAIN_BTN_FLUTE:
 										this.resetAllObject();
 										// This button opens no screen and shows the notice through
 										// message mode 7 instead.
 										messgeWindow("Sorry, You can play this on next release! ", "rah-rah to me please on site(http://www.site.example)");
 										break;
-								case 5:
-										evSet.PAINTMODE = 2;
+								case Constomniano.MAIN_BTN_PIANO:
+										evSet.PAINTMODE = Constomniano.PAINTMODE_INSPIANO;
                                         this.resetAllObject();
 										evSet.SlidingOFF = 0;
 										owner.Invalidate();
 										break;
-								case 4:
-                                        evSet.PAINTMODE = 5;
+								case Constomniano.MAIN_BTN_DRUM:
+                                        evSet.PAINTMODE = Constomniano.PAINTMODE_INSDRUM;
                                         this.resetAllObject();
 										owner.Invalidate();
 										break;
-								case 6:
+								case Constomniano.MAIN_BTN_GUITAR:
 										this.resetAllObject();
 										messgeWindow("Sorry, You can play this on next release! ", "rah-rah to me please on site(http://www.site.example)");
 										break;
@@ -266,7 +266,7 @@ namespace omniano
 		{
 			// The message screen reads its two lines from evSet, so they are set before the
 			// repaint.
-			evSet.PAINTMODE = 7;
+			evSet.PAINTMODE = Constomniano.PAINTMODE_MSG;
 			evSet.message1 = message;
 			evSet.message2 = message2;
 			owner.Invalidate();

@@ -226,10 +226,10 @@ namespace omniano
             Attach(owner);
             if (pushed)
             {
-                Graphics e =owner.CreateGraphics();
+                Graphics g =owner.CreateGraphics();
                 pushed = false;
-                Paint(e);
-                e.Dispose();
+                Paint(g);
+                g.Dispose();
             }
             this.location = Location;
             // The hit area takes the bitmap's size at the new location, so Image must be set

@@ -114,7 +114,7 @@ namespace omniano
             if (speaker != null) speaker.close();
             speaker = new Speaker();
             speaker.open(44100, 16, false, 16, 16);
-            string temp = "";
+            string spath = "";
             // Only empty slots are loaded, so a repeat call keeps already loaded sounds;
             // resetAllObject empties them all, forcing a full reload.
             for (int i = 1; i <= 88; i++)
@@ -123,8 +123,8 @@ namespace omniano
                 {
                     sound[i] = new Sound();
                     // For note 12 this gives cfg_source + "\flute\12.hsv".
-                    temp = uCfg.cfg_source + "\\flute\\" + i + ".hsv";
-                    sound[i].load(temp);
+                    spath = uCfg.cfg_source + "\\flute\\" + i + ".hsv";
+                    sound[i].load(spath);
                 }
             }
             mn = new MicIN(evSet);
@@ -176,21 +176,21 @@ namespace omniano
         {
             asm = Assembly.GetExecutingAssembly();
 
-            string objMp = "omniano.SKIN." + uCfg.cfg_skin + ".piano.";
+            string skinFolder = "omniano.SKIN." + uCfg.cfg_skin + ".piano.";
 
-            topBoard = new Bitmap(asm.GetManifestResourceStream(objMp + "top_board.png"));
-            whiteNormal = new Bitmap(asm.GetManifestResourceStream(objMp + "white_key.png"));
-            whitePressed = new Bitmap(asm.GetManifestResourceStream(objMp + "white_key_pressed.png"));
-            whiteDumm = new Bitmap(asm.GetManifestResourceStream(objMp + "white_key_dumm.png"));
-            blackNormal = new Bitmap(asm.GetManifestResourceStream(objMp + "black_key.png"));
-            blackPressed = new Bitmap(asm.GetManifestResourceStream(objMp + "black_key_pressed.png"));
-            naviBar = new Bitmap(asm.GetManifestResourceStream(objMp + "navigate_bar.png"));
-            naviBtn = new Bitmap(asm.GetManifestResourceStream(objMp + "navigate_button.png"));
-            naviBtnRImg = new Bitmap(asm.GetManifestResourceStream(objMp + "navigate_rectangle.png"));
+            topBoard = new Bitmap(asm.GetManifestResourceStream(skinFolder + "top_board.png"));
+            whiteNormal = new Bitmap(asm.GetManifestResourceStream(skinFolder + "white_key.png"));
+            whitePressed = new Bitmap(asm.GetManifestResourceStream(skinFolder + "white_key_pressed.png"));
+            whiteDumm = new Bitmap(asm.GetManifestResourceStream(skinFolder + "white_key_dumm.png"));
+            blackNormal = new Bitmap(asm.GetManifestResourceStream(skinFolder + "black_key.png"));
+            blackPressed = new Bitmap(asm.GetManifestResourceStream(skinFolder + "black_key_pressed.png"));
+            naviBar = new Bitmap(asm.GetManifestResourceStream(skinFolder + "navigate_bar.png"));
+            naviBtn = new Bitmap(asm.GetManifestResourceStream(skinFolder + "navigate_button.png"));
+            naviBtnRImg = new Bitmap(asm.GetManifestResourceStream(skinFolder + "navigate_rectangle.png"));
 
-            naviBtnRImg = new Bitmap(asm.GetManifestResourceStream(objMp + "navigate_rectangle.png"));
+            naviBtnRImg = new Bitmap(asm.GetManifestResourceStream(skinFolder + "navigate_rectangle.png"));
 
-            chordBar = new Bitmap(asm.GetManifestResourceStream(objMp + "chord_bar.png"));
+            chordBar = new Bitmap(asm.GetManifestResourceStream(skinFolder + "chord_bar.png"));
         }
         /// <summary>
         /// Rebuilds all keys for curPos and pianoRowMode. Both tables have seven rows, so curPos

@@ -628,12 +628,12 @@ namespace omniano
             
             // Nav button i sits (i + 1) * 68 px above the bar's bottom edge, so button 0 is
             // lowest. For example, a bottom of 780 gives y 712 for button 0 and 304 for button 6.
-            int dbl = 68;
+            int heightAdd = 68;
             for (int i = 0; i < naviBtnR.Length; i++)
             {
                 naviBtnR[i] = new InsControl(owner,
                                                     new Point(60,
-                                                              naviArea.Y + naviArea.Height - ((i + 1) * dbl)),
+                                                              naviArea.Y + naviArea.Height - ((i + 1) * heightAdd)),
                                                               "", // SWITCH
                                                               999,
                                                               speaker,

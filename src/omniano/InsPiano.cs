@@ -808,20 +808,20 @@ namespace omniano
 			}
 
 			SolidBrush sbBlack = new SolidBrush(Color.Black);
-			int nPia21 = evSet.rHeight(45);
-			int nPia22 = evSet.rWidth(200);
-			int nPia23 = evSet.rWidth(140);
-			int nPia24 = evSet.rWidth(300);
+			int labelGapY = evSet.rHeight(45);
+			int labelX = evSet.rWidth(200);
+			int secondRowLabelX = evSet.rWidth(140);
+			int firstRowLabelX = evSet.rWidth(300);
 			if (evSet.PianoRowMode == Constomniano.PIANO_1ROW)
 			{
 				// The label is the layout letter plus the position, e.g. "F3".
-				gxBuffer.DrawString(evSet.Pianocode + curKeyCode.ToString(), pFont, sbBlack, nPia22, evSet.env_sHeight - nPia21 - 5);
+				gxBuffer.DrawString(evSet.Pianocode + curKeyCode.ToString(), pFont, sbBlack, labelX, evSet.env_sHeight - labelGapY - 5);
 			}
 			else
 			{
 				// Both rows are labelled: curPos + 1 at rWidth(140) and curPos at rWidth(300).
-				gxBuffer.DrawString(evSet.Pianocode + (curKeyCode + 1).ToString(), pFont, sbBlack, nPia23, evSet.env_sHeight - nPia21 - 5);
-				gxBuffer.DrawString(evSet.Pianocode + curKeyCode.ToString(), pFont, sbBlack, nPia24, evSet.env_sHeight - nPia21 - 5);
+				gxBuffer.DrawString(evSet.Pianocode + (curKeyCode + 1).ToString(), pFont, sbBlack, secondRowLabelX, evSet.env_sHeight - labelGapY - 5);
+				gxBuffer.DrawString(evSet.Pianocode + curKeyCode.ToString(), pFont, sbBlack, firstRowLabelX, evSet.env_sHeight - labelGapY - 5);
 			}
 			Font cFont;
 			if (evSet.env_deviceName == "SCH-M490" || evSet.env_deviceName == "SCH-M495")

@@ -149,12 +149,12 @@ namespace omniano
 		private System.Drawing.Font CreateRotatedFont(string fontname, int angleInDegrees, float fontSize)
 		{
             Microsoft.WindowsCE.Forms.LogFont Objlf=new Microsoft.WindowsCE.Forms.LogFont();
-            Graphics rgm=owner.CreateGraphics();
+            Graphics g=owner.CreateGraphics();
             int nDPI=96;
 
             // The height is given at 96 DPI and scaled to the device, so -8 becomes -16 at 192
             // DPI. A negative LOGFONT height selects character height.
-            Objlf.Height = (int)(fontSize * rgm.DpiY / nDPI);
+            Objlf.Height = (int)(fontSize * g.DpiY / nDPI);
             // Escapement is in tenths of a degree, so 90 becomes 900.
             Objlf.Escapement = angleInDegrees*10;
             // Orientation matches escapement so the glyphs turn with the baseline.
@@ -169,7 +169,7 @@ namespace omniano
             Objlf.PitchAndFamily = Microsoft.WindowsCE.Forms.LogFontPitchAndFamily.Default;
 
             // This graphics object is needed only to read DpiY.
-            rgm.Dispose();
+            g.Dispose();
             return new System.Drawing.Font(Objlf.FaceName, Math.Abs(Objlf.Height), Objlf.Weight == Microsoft.WindowsCE.Forms.LogFontWeight.Bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel);
 		}
 

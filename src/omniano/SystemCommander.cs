@@ -85,17 +85,17 @@ namespace omniano
             // Registry.SetValue needs the root hive name at the front of the path, so
             // HKEY_LOCAL_MACHINE is joined on here.
             string key = keyHK + @"\" + keyPath;
-            int pong;
+            int counters;
             // The registry value is the integer 1 for on and 0 for off.
             if (perfOn)
-                pong = 1;
+                counters = 1;
             else
-                pong = 0;
+                counters = 0;
             // A failed write is reported in a message box and not rethrown, so the caller cannot
             // tell it failed.
             try
             {
-                Microsoft.Win32.Registry.SetValue(key, "Counters", pong);
+                Microsoft.Win32.Registry.SetValue(key, "Counters", counters);
             }
             catch (Exception exc)
             {

@@ -134,10 +134,10 @@ namespace omniano
                                     evSet.env_sWidth/2-iMain[5].Width/2
                                    };
 				// define y position
-				int mainWidth = evSet.env_sHeight;
+				int mainHeight = evSet.env_sHeight;
 				// This is the vertical gap between instrument buttons, scaled to the screen by
 				// rHeight.
-				int sapce = evSet.rHeight(30);
+				int space = evSet.rHeight(30);
 				int[] yPosBtn;
 				// Entries 0 to 2 sit in the right-hand column, with 2 anchored to the bottom edge.
 				// Instrument entries use slot k counted up from the bottom: height - (gap + h) * k
@@ -152,10 +152,10 @@ namespace omniano
 											-iMain[1].Height,	
 											evSet.env_sHeight-iMain[2].Height-evSet.rHeight(80),
 											// instrument
-											((mainWidth-(sapce + iMain[4].Height)*3 + iMain[4].Height) - iMain[4].Height/2),
-											((mainWidth-(sapce + iMain[5].Height)*5 + iMain[5].Height) - iMain[5].Height/2),
-											((mainWidth-(sapce + iMain[6].Height)*2 + iMain[6].Height) - iMain[6].Height/2),
-											((mainWidth-(sapce + iMain[3].Height)*4 + iMain[3].Height) - iMain[3].Height/2)
+											((mainHeight-(space + iMain[4].Height)*3 + iMain[4].Height) - iMain[4].Height/2),
+											((mainHeight-(space + iMain[5].Height)*5 + iMain[5].Height) - iMain[5].Height/2),
+											((mainHeight-(space + iMain[6].Height)*2 + iMain[6].Height) - iMain[6].Height/2),
+											((mainHeight-(space + iMain[3].Height)*4 + iMain[3].Height) - iMain[3].Height/2)
 									  };
 
 				// main background

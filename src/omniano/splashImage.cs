@@ -30,13 +30,13 @@ namespace omniano
             SystemCommander sm = new SystemCommander();
             sm.ShowFreeMemory();
 
-            string objMp = "omniano.SKIN." + uCfg.cfg_skin + ".";
+            string skinFolder = "omniano.SKIN." + uCfg.cfg_skin + ".";
             asm = Assembly.GetExecutingAssembly();
             try
             {
                 // If loading fails, spImage stays null, and every later tick is logged by the
                 // catch in DrawSplashImage.
-                spImage = new Bitmap(asm.GetManifestResourceStream(objMp + "filling_notes.png"));
+                spImage = new Bitmap(asm.GetManifestResourceStream(skinFolder + "filling_notes.png"));
 
             }
             catch (Exception imsg)
